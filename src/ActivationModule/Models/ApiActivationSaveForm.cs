@@ -1,0 +1,13 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ClassLibrary.Service.ActivationModule.Models
+{
+    /// <summary>
+    /// Property names follow snake_case JSON field names for binding.
+    /// </summary>
+    public class ApiActivationSaveForm
+    {
+        public string serial_number { get; set; }
+        public string device_id { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ClassLibrary.Service.EducationalLevelModule.Models
+{
+    public enum SortableColumn
+    {
+        NameAsc,
+        DetailAsc,
+    }
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ClassLibrary.Service.EducationalLevelModule.Models
+{
+    public enum SubmitDetail
+    {
+        [Display(Name = "Edit")]
+        Edit,
+        [Display(Name = "Hapus")]
+        Delete,
+        [Display(Name = "Batal")]
+        Cancel,
+        [Display(Name = "Nonaktifkan")]
+        Deactivate,
+    }
+}

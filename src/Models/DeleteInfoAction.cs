@@ -1,0 +1,8 @@
+namespace ClassLibrary.Service.Models
+{
+    public enum DeleteInfoAction
+    {
+        Deleted,
+        Deactivated
+    }
+}

@@ -1,0 +1,215 @@
+using ClassLibrary.Entities.DataAccessLayer;
+using ClassLibrary.Entities.Models;
+using ClassLibrary.Service.PaymentReportModule.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ClassLibrary.Service.PaymentReportModule
+{
+    public class PaymentReportService
+    {
+        DatabaseContext db = new DatabaseContext();
+
+        public PaymentReportSearchFormVM GetPaymentDetail(PaymentReportSearchFormVM model)
+        {
+            List<PaymentDetail> paymentDetails = db.PaymentDetails
+                .Where(pd => pd.EducationCost.EducationYear.EducationYearId == model.EducationYearId
+                    && pd.EducationCost.IsActive == true
+                    && pd.Payment.Student.IsActive == true).ToList();
+            // Only active costs of the selected year are billed; paymentDetails above applies the
+            // same filter and also requires the paying student to be active.
+            List<EducationCost> educationCosts = db.EducationCosts
+                .Where(ec => ec.EducationYear.EducationYearId == model.EducationYearId && ec.IsActive == true).ToList();
+
+
+            EducationYear educationYear = db.EducationYears.Where(ey => ey.EducationYearId == model.EducationYearId).FirstOrDefault();
+            List<EducationYear> educationYears = db.EducationYears.Where(ey => ey.EducationYearId == model.EducationYearId).ToList();
+            List<MonthYear> monthYears = educationYear.MonthYears;
+
+            // A student counts here if any of their enrollments belongs to a class group of the
+            // selected year.
+            List<Student> students = db.Students.Where(s => s.Enrolments.Where(e => e.ClassGroup.EducationYear.EducationYearId == model.EducationYearId).Any()).ToList();
+
+            List<Enrollment> enrollments = db.Enrollments.Where(e => e.ClassGroup.EducationYear.EducationYearId == model.EducationYearId).ToList();
+
+            // Distinct relies on the entity instances being shared within this context, so each
+            // level appears once even when many enrollments reference it.
+            List<ClassLevel> classLevels = enrollments
+                .Select(e =>
+                {
+                    return e.ClassGroup.ClassLevel;
+                }).Distinct().ToList();
+
+            ICollection<ClassGroup> classGroups = educationYear.ClassGroups;
+
+            // Only enrollments whose effective end month and year equal the education year's end
+            // are counted, so a student who left mid-year is excluded from the per-group counts.
+            // Grouping happens in the database; the end-date filter runs in memory after the first
+            // ToList.
+            var classGroupStudentCounts = enrollments.Where(e => e.Student.IsActive)
+                .GroupBy(x => new
+                {
+                    ClassLevel = x.ClassGroup.ClassLevel,
+                    ClassGroup = x.ClassGroup,
+                    EffectiveYearTo = x.EffectiveYearTo,
+                    EffectiveMonthTo = x.EffectiveMonthTo
+                })
+                .Select(g => new { Key = g.Key, StudentCount = g.Count() }).ToList().Where(en => en.Key.EffectiveMonthTo == educationYear.MonthTo && en.Key.EffectiveYearTo == educationYear.YearTo).Select(en => new { en.Key.ClassLevel, en.Key.ClassGroup, en.StudentCount }).ToList();
+
+            // Per-class-level costs are billed once per counted class group of that level, so a
+            // level with groups of 20 and 25 students at a cost of 100 yields 2000 + 2500.
+            // Optional costs are billed per active chooser, whatever their class group.
+            var educationCostStudentCounts =
+                            educationCosts
+                            .Join(classGroupStudentCounts,
+                            ec => ec.ClassLevel,
+                            cgsc => cgsc.ClassLevel,
+                            (ec, cgsc) => new { ec, cgsc })
+                            .Where(a => a.ec.CostType == CostTypeEnum.PerClassLevel)
+                            .Select(a => new { EducationCost = a.ec, StudentCount = a.cgsc.StudentCount })
+                            .Concat(
+                            educationCosts.Where(ec => ec.CostType == CostTypeEnum.OptionalCost)
+                            .Select(ec => new { EducationCost = ec, StudentCount = ec.OptionalEducationCostChoosers.Where(s => s.IsActive).Count() })
+                            )
+                            .ToList();
+
+
+            // Sum of cost times student count over both cost kinds; this figure is the denominator
+            // every chart receives as TotalBill.
+            decimal totalBill = educationCostStudentCounts.Select(ec => ec.EducationCost.Cost * ec.StudentCount).Sum();
+
+            decimal totalPayment = paymentDetails.Select(pd => pd.PaymentAmount).Sum();
+
+
+            model.PieChartDataPayment = new PieChartDataPayment
+            {
+                TotalBill = totalBill,
+                TotalPayment = totalPayment
+            };
+
+            // MonthYearId values 1 and 12 are taken as the first and last months of the year; if
+            // either is missing from this year's months, the boundary dates below dereference
+            // null.
+            MonthYear monthYearFirst = monthYears.Where(m => m.MonthYearId == 1).FirstOrDefault();
+            MonthYear monthYearLast = monthYears.Where(m => m.MonthYearId == 12).FirstOrDefault();
+
+            // The bill is spread evenly across the year's months, so a total of 12000 over 12
+            // months gives 1000 per month. Payments are matched by calendar year and month of the
+            // payment date.
+            List<LineChartDataPaymentVsBill> lineChartData = monthYears
+                .Select(m => new LineChartDataPaymentVsBill
+                {
+                    Month = m.Month,
+                    Year = m.Year,
+                    Order = m.MonthYearId,
+                    BillAmmount = totalBill / monthYears.Count,
+                    PaymentAmount = paymentDetails
+                        .Where(p => p.Payment.PaymentDate.Year == m.Year && p.Payment.PaymentDate.Month == (int)m.Month)
+                        .Select(p => p.PaymentAmount)
+                        .Sum()
+                })
+                .Concat(
+                    new List<LineChartDataPaymentVsBill>
+                    {
+                        new LineChartDataPaymentVsBill()
+                        {
+                            // Order 0 collects payments dated before the first day of the first
+                            // month, and sorting by Order puts it first.
+                            Month = MonthEnum.Januari,
+                            Year = 0,
+                            Order = 0,
+                            BillAmmount = 0,
+                            PaymentAmount = paymentDetails
+                                .Where(p => p.Payment.PaymentDate < new DateTime(monthYearFirst.Year, (int)monthYearFirst.Month, 1))
+                                .Select(p => p.PaymentAmount)
+                                .Sum()
+                        }
+                    }.ToList()
+                )
+                .Concat(
+                    new List<LineChartDataPaymentVsBill>
+                    {
+                        new LineChartDataPaymentVsBill()
+                        {
+                            // Order 13 collects payments dated after the last day of the last
+                            // month. The comparison uses midnight of that day, so a payment later
+                            // on that day with a time part also lands here.
+                            Month = MonthEnum.Januari,
+                            Year = 0,
+                            Order = 13,
+                            BillAmmount = 0,
+                            PaymentAmount = paymentDetails
+                                .Where(p => p.Payment.PaymentDate > new DateTime(monthYearLast.Year, (int)monthYearLast.Month, DateTime.DaysInMonth(monthYearLast.Year, (int)monthYearLast.Month)))
+                                .Select(p => p.PaymentAmount)
+                                .Sum()
+                        }
+                    }.ToList()
+                ).ToList();
+
+            // Sorting by Order keeps the early bucket first and the late bucket last, so
+            // MonthYearId must run 1 to 12 for the months to fall between them.
+            model.LineChartDataPaymentVsBills = lineChartData.OrderBy(lc => lc.Order).ToList();
+
+            //Per Class Level
+            List<BarChartDataPaymentPerClassLevel> barChartDataPaymentPerClassLevel = classLevels.Select(cl => new BarChartDataPaymentPerClassLevel()
+            {
+                ClassLevelName = "\"" + cl.Name + "\"",
+                Bill = educationCostStudentCounts
+                        .Where(ecs => ecs.EducationCost.ClassLevel.ClassLevelId == cl.ClassLevelId)
+                        .Select(ec => ec.EducationCost.Cost * ec.StudentCount)
+                        .Sum(),
+                Payment = paymentDetails
+                        .Where(pd => pd.EducationCost.ClassLevel.ClassLevelId == cl.ClassLevelId)
+                        .Select(pd => pd.PaymentAmount)
+                        .Sum(),
+                TotalBill = totalBill
+            }).ToList();
+
+            model.BarChartDataPaymentPerClassLevels = barChartDataPaymentPerClassLevel;
+
+            //Per Class Group
+            List<BarChartDataPayamnetPerClassGroup> barChartDataPaymentPerClassGroup =
+                classGroups
+                .Select(cg => new BarChartDataPayamnetPerClassGroup(){
+                    ClassGroup = cg,
+                    ClassGroupName = "\"" + cg.ClassGroupName + "\"",
+                    Bill = classGroupStudentCounts
+                        .Join(educationCosts.Where(ec => ec.CostType == CostTypeEnum.PerClassLevel),
+                        cgs => cgs.ClassLevel,
+                        ec => ec.ClassLevel,
+                        (cgs, ec) => new { cgs, ec }
+                        )
+                        .Where(a => a.cgs.ClassGroup.ClassGroupId == cg.ClassGroupId)
+                        .Select(a => new { Bill = (decimal)a.cgs.StudentCount * a.ec.Cost })
+                        .Sum(x => x.Bill)
+                        +
+                        educationCosts
+                        .Where(ec => ec.CostType == CostTypeEnum.OptionalCost)
+                        .Where(ec => ec.OptionalEducationCostChoosers.Where(s => s.Enrolments.Where(e => e.ClassGroup.ClassGroupId == cg.ClassGroupId && e.EffectiveYearTo == cg.EducationYear.YearTo && e.EffectiveMonthTo == cg.EducationYear.MonthTo ).Any()).Any())
+                        .Select(ec => ec.Cost * ec.OptionalEducationCostChoosers.Where(s => s.IsActive).Count())
+                        .Sum(),
+                    Payment = paymentDetails.Where(pd => pd.Payment.Student.Enrolments.Where(e => e.ClassGroup.ClassGroupId == cg.ClassGroupId && e.EffectiveYearTo == cg.EducationYear.YearTo && e.EffectiveMonthTo == cg.EducationYear.MonthTo).Any()).Select(pd => pd.PaymentAmount).Sum(),
+                    TotalBill = totalBill
+                }).ToList()
+                .OrderBy(cg => cg.ClassGroup.ClassLevel.ClassLevelOrder).ThenBy(cg => cg.ClassGroup.ClassGroupName)
+                .ToList();
+
+            model.BarChartDataPayamnetPerClassGroups = barChartDataPaymentPerClassGroup;
+
+            //Per Education Cost
+            List<BarChartDataPayamnetPerEducationCost> barChartDataPayamnetPerEducationCosts = educationCosts.Select(ec => new BarChartDataPayamnetPerEducationCost()
+            {
+                EducationCost = ec,
+                EducationCostName = "\"" + ec.CostName + "\"",
+                Bill = ec.CostType == CostTypeEnum.PerClassLevel ? classGroupStudentCounts.Where(cgs => cgs.ClassLevel.ClassLevelId == ec.ClassLevel.ClassLevelId).Select(cgs => new { StudentCount = cgs.StudentCount }).Sum(x => x.StudentCount) * ec.Cost : ec.Cost * ec.OptionalEducationCostChoosers.Where(s => s.IsActive).Count(),
+                Payment = paymentDetails.Where(pd => pd.EducationCost.EducationCostId == ec.EducationCostId).Select(pd => pd.PaymentAmount).Sum(),
+                TotalBill = totalBill
+            }).ToList().OrderBy(ec => ec.EducationCost.ClassLevel.ClassLevelOrder).ThenBy(cg => cg.EducationCost.CostName).ToList();
+
+            model.barChartDataPayamnetPerEducationCosts = barChartDataPayamnetPerEducationCosts;
+
+            return model;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ClassLibrary.Service.SchoolModule.Models
+{
+    public enum SortableColumn
+    {
+        NameAsc,
+    }
+}

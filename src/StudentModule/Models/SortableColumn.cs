@@ -1,0 +1,9 @@
+namespace ClassLibrary.Service.StudentModule.Models
+{
+    public enum SortableColumn
+    {
+        NameAsc,
+        IdentificationNumberAsc,
+        NationalIdentificationNumberAsc,
+    }
+}

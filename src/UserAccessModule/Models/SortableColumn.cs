@@ -1,0 +1,10 @@
+namespace ClassLibrary.Service.UserAccessModule.Models
+{
+    public enum SortableColumn
+    {
+        EmailAsc,
+        NameAsc,
+        TittleAsc,
+        UnitDivisionDepartmentAsc,
+    }
+}
