@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.AspNet.Identity.EntityFramework;
 using Microsoft.Owin.Security;
 using System.Security.Claims;
 using ClassLibrary.Service.ClassGroupModule.Models;

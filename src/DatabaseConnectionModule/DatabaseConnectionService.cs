@@ -2,7 +2,6 @@ using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Models;
 using ClassLibrary.Service.DatabaseConnectionModule.Models;
 using ClassLibrary.Service.Models;
-using ClassLibrary.Service.Services;
 using Microsoft.Owin;
 using System.Data.Entity;
 using System.Linq;

@@ -16,7 +16,7 @@ namespace ClassLibrary.Service.EducationCostOptionalRegistrationModule
         public EducationCostOptionalRegistrationSearchFormVM GetEducationCost(EducationCostOptionalRegistrationSearchFormVM model)
         {
             // Only optional costs are listed; other cost types never reach this search.
-            var query = db.EducationCosts.Where(ec => ec.CostType == CostTypeEnum.Opsional).AsQueryable();
+            var query = db.EducationCosts.Where(ec => ec.CostType == CostTypeEnum.OptionalCost).AsQueryable();
 
             if(model.EducationYearId != null)
             {

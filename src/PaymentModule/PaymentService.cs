@@ -70,7 +70,7 @@ namespace ClassLibrary.Service.PaymentModule
             List<BillDataVM> billDataVm = db.EducationCosts.Where(ec => classLevelIds.Contains(ec.ClassLevel.ClassLevelId) && ec.IsActive == true).ToList()
                 .Select(ec => new BillDataVM
                 {
-                    IsBilled = ec.CostType == CostTypeEnum.PerBulan ? ec.OptionalEducationCostChoosers.Where(s => s.StudentId == StudentId).Any() : true,
+                    IsBilled = ec.CostType == CostTypeEnum.OptionalCost ? ec.OptionalEducationCostChoosers.Where(s => s.StudentId == StudentId).Any() : true,
                     CostAmount = ec.Cost,
                     StudentId = StudentId,
                     EducationCostId = ec.EducationCostId,

@@ -1,5 +1,5 @@
 using ClassLibrary.Entities.Models;
-using ClassLibrary.Service.Helpers;
+using ClassLibrary.Service.Helper;
 using ClassLibrary.Service.Models;
 using MySql.Data.MySqlClient;
 using System.Collections.Generic;

@@ -158,7 +158,7 @@ namespace ClassLibrary.Service.EducationCostModule.Models
             List<PaymentDetail> paymentDetails = db.PaymentDetails.Where(pd => pd.EducationCost.EducationCostId == EducationCostId).ToList();
             // An optional fee that students have already signed up for cannot switch to another
             // type.
-            if(educationCost.CostType == CostTypeEnum.Optional && educationCost.CostType != this.CostType && educationCost.OptionalEducationCostChoosers.Count() > 0)
+            if(educationCost.CostType == CostTypeEnum.OptionalCost && educationCost.CostType != this.CostType && educationCost.OptionalEducationCostChoosers.Count() > 0)
             {
                 yield return new ValidationResult("Tidak bisa mengubah tipe biaya menjadi biaya wajib, karena sudah terdapat siswa yang ter registrasi pada biaya pilihan ini.", new[] { "CostType" });
             }

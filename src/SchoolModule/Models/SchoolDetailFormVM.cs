@@ -1,7 +1,7 @@
 using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Helper;
 using ClassLibrary.Entities.Models;
-using ClassLibrary.Service.Helpers;
+using ClassLibrary.Service.Helper;
 using ClassLibrary.Service.Models;
 using System;
 using System.ComponentModel.DataAnnotations;

@@ -1,0 +1,39 @@
+using ClassLibrary.Entities.Models;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace ClassLibrary.Service.EducationYearModule.Models
+{
+    public class EducationYearCreateFromVM
+    {
+        public EducationYearCreateFromVM()
+        {
+            // Starts empty so LoadCreateForm fills one entry per class level on the first load.
+            EducationYearCreateFromClassLevelCountVMs = new List<EducationYearCreateFromClassLevelCountVM>();
+        }
+
+        [Required]
+        [Display(Name = "Sekolah")]
+        public int SchoolId { get; set; }
+
+        [Required]
+        [Display(Name = "Bulan Dari")]
+        public MonthEnum? MonthFrom { get; set; }
+
+        [Required]
+        [RegularExpression(@"^(\d{4})$", ErrorMessage = "Enter a valid 4 digit Year")]
+        [Display(Name = "Tahun Dari")]
+        public int? YearFrom { get; set; }
+
+        [Required]
+        [Display(Name = "Bulan Sampai")]
+        public MonthEnum? MonthTo { get; set; }
+
+        [Required]
+        [RegularExpression(@"^(\d{4})$", ErrorMessage = "Enter a valid 4 digit Year")]
+        [Display(Name = "Tahun Sampai")]
+        public int? YearTo { get; set; }
+
+        public List<EducationYearCreateFromClassLevelCountVM> EducationYearCreateFromClassLevelCountVMs { get; set; }
+    }
+}
