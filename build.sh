@@ -24,6 +24,7 @@ start_db() {
         mysql_install_db --user=mysql --datadir="$DATA" >/dev/null
     fi
     if ! mariadb-admin --socket="$SOCK" ping >/dev/null 2>&1; then
+        STARTED=1
         /usr/sbin/mysqld --user=mysql --datadir="$DATA" --socket="$SOCK" --port=$PORT \
             --bind-address=127.0.0.1 --pid-file="$DATA/mysqld.pid" --log-error="$DATA/error.log" &
         for i in $(seq 60); do
@@ -40,7 +41,10 @@ FLUSH PRIVILEGES;
 SQL
 }
 
+STARTED=0
+# Stops the server only when this run started it.
 stop_db() {
+    [ "$STARTED" = 1 ] || return 0
     mariadb-admin --socket="$SOCK" -uroot shutdown >/dev/null 2>&1 || true
 }
 
