@@ -61,6 +61,8 @@ case "${1:-test}" in
     example)
         start_db
         trap stop_db EXIT
+        # The example enters its data anew on every run.
+        mariadb --socket="$SOCK" -uroot -e "DROP DATABASE IF EXISTS fee_license_example; DROP DATABASE IF EXISTS fee_school_example"
         dotnet build example/Example.csproj -c Release -nologo -v q
         mono example/bin/Release/net48/Example.exe
         ;;

@@ -125,9 +125,9 @@ namespace ClassLibrary.Service.ClassGroupStudentModule
             Student student = db.Students.Where(s => s.StudentId == StudentId).FirstOrDefault();
             ClassGroup classGroup = db.ClassGroups.Where(cg => cg.ClassGroupId == ClassGroupId).FirstOrDefault();
             Enrollment enrollment = db.Enrollments.Where(e => e.ClassGroup.ClassGroupId == ClassGroupId && e.Student.StudentId == StudentId).FirstOrDefault();
-            // Counts payment details for the whole class level, not only this student's payments.
+            // Counts this student's payment details for the class level.
             var PaymentInClassLevel = db.PaymentDetails
-                .Where(pd => pd.EducationCost.ClassLevel.ClassLevelId == enrollment.ClassGroup.ClassLevel.ClassLevelId).ToList();
+                .Where(pd => pd.EducationCost.ClassLevel.ClassLevelId == enrollment.ClassGroup.ClassLevel.ClassLevelId && pd.Payment.Student.StudentId == StudentId).ToList();
             var EnrollmentInClassLevel = db.Enrollments.Where(e => e.Student.StudentId == StudentId && e.ClassGroup.ClassLevel.ClassLevelId == classGroup.ClassLevel.ClassLevelId).ToList();
             // Removal is blocked only when payments exist for this class level and this is the
             // student's sole enrollment at that level; with another enrollment at the same level,
@@ -219,6 +219,7 @@ namespace ClassLibrary.Service.ClassGroupStudentModule
             ChangeClassFormVM model = new ChangeClassFormVM
             {
                 StudentId = StudentId,
+                EnrollmentId = EnrollmentId,
                 EducationYearId = fromClassGroup.EducationYear.EducationYearId,
                 FromClassGroupId = fromClassGroup.ClassGroupId,
                 ClassLevelId = fromClassGroup.ClassLevel.ClassLevelId

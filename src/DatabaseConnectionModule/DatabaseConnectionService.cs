@@ -80,7 +80,7 @@ namespace ClassLibrary.Service.DatabaseConnectionModule
 
             if (entityModel.IsScheduledChange)
             {
-                entityModel.IsScheduledChange = true;
+                entityModel.IsScheduledChange = false;
                 entityModel.DatabaseType = entityModel.DatabaseTypeChange;
                 // A type matching none of the three branches leaves DBConnectionString as it was.
                 if (entityModel.DatabaseType == DatabaseTypeEnum.MSSQL_LOCALDB)

@@ -83,7 +83,8 @@ namespace ClassLibrary.Service.EducationCostModule
 
         /// <summary>
         /// Throws NullReferenceException when no fee has this id. Cost is sent back as text in
-        /// CostStr because the form posts the amount as a string.
+        /// CostStr because the form posts the amount as a string; as whole digits, since the form
+        /// reads dots as thousand separators.
         /// </summary>
         public EducationCostEditFormVM LoadEditForm(int id)
         {
@@ -93,7 +94,7 @@ namespace ClassLibrary.Service.EducationCostModule
             {
                 ClassLevelId = EducationCost.ClassLevel.ClassLevelId,
                 CostName = EducationCost.CostName,
-                CostStr = EducationCost.Cost.ToString(),
+                CostStr = EducationCost.Cost.ToString("0"),
                 CostType = EducationCost.CostType,
                 DueDate = EducationCost.DueDate,
                 EducationYearId = EducationCost.EducationYear.EducationYearId,

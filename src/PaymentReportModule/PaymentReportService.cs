@@ -133,14 +133,13 @@ namespace ClassLibrary.Service.PaymentReportModule
                         new LineChartDataPaymentVsBill()
                         {
                             // Order 13 collects payments dated after the last day of the last
-                            // month. The comparison uses midnight of that day, so a payment later
-                            // on that day with a time part also lands here.
+                            // month, from midnight of the day after it.
                             Month = MonthEnum.Januari,
                             Year = 0,
                             Order = 13,
                             BillAmmount = 0,
                             PaymentAmount = paymentDetails
-                                .Where(p => p.Payment.PaymentDate > new DateTime(monthYearLast.Year, (int)monthYearLast.Month, DateTime.DaysInMonth(monthYearLast.Year, (int)monthYearLast.Month)))
+                                .Where(p => p.Payment.PaymentDate >= new DateTime(monthYearLast.Year, (int)monthYearLast.Month, 1).AddMonths(1))
                                 .Select(p => p.PaymentAmount)
                                 .Sum()
                         }
@@ -187,7 +186,7 @@ namespace ClassLibrary.Service.PaymentReportModule
                         educationCosts
                         .Where(ec => ec.CostType == CostTypeEnum.OptionalCost)
                         .Where(ec => ec.OptionalEducationCostChoosers.Where(s => s.Enrolments.Where(e => e.ClassGroup.ClassGroupId == cg.ClassGroupId && e.EffectiveYearTo == cg.EducationYear.YearTo && e.EffectiveMonthTo == cg.EducationYear.MonthTo ).Any()).Any())
-                        .Select(ec => ec.Cost * ec.OptionalEducationCostChoosers.Where(s => s.IsActive).Count())
+                        .Select(ec => ec.Cost * ec.OptionalEducationCostChoosers.Where(s => s.IsActive && s.Enrolments.Where(e => e.ClassGroup.ClassGroupId == cg.ClassGroupId && e.EffectiveYearTo == cg.EducationYear.YearTo && e.EffectiveMonthTo == cg.EducationYear.MonthTo).Any()).Count())
                         .Sum(),
                     Payment = paymentDetails.Where(pd => pd.Payment.Student.Enrolments.Where(e => e.ClassGroup.ClassGroupId == cg.ClassGroupId && e.EffectiveYearTo == cg.EducationYear.YearTo && e.EffectiveMonthTo == cg.EducationYear.MonthTo).Any()).Select(pd => pd.PaymentAmount).Sum(),
                     TotalBill = totalBill

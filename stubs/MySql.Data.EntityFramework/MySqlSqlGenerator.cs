@@ -538,10 +538,14 @@ namespace MySql.Data.EntityFramework
         }
 
         /// <summary>A join's right input as a FROM item; its WHERE conditions go to extra.</summary>
-        private string JoinRight(DbExpressionBinding b, List<string> extra, out Frag elem)
+        private string JoinRight(DbExpressionBinding b, List<string> extra, out Frag elem, bool nullable = false)
         {
             var sel = R(b.Expression);
-            if (!Plain(sel) || sel.From == null) sel = Wrap(sel);
+            // On the nullable side of an outer join a computed column (such as EF's constant
+            // marker for DefaultIfEmpty) must be read from a derived table, so it turns NULL too.
+            if (!Plain(sel) || sel.From == null ||
+                (nullable && Leaves(sel.Elem, sel.ElemType).Any(t => !System.Text.RegularExpressions.Regex.IsMatch(t, "^`[^`]+`\\.`[^`]+`$"))))
+                sel = Wrap(sel);
             extra.AddRange(sel.Where);
             elem = sel.Elem;
             return sel.From.Contains(" JOIN ") ? "(" + sel.From + ")" : sel.From;
@@ -554,7 +558,7 @@ namespace MySql.Data.EntityFramework
             var left = JoinLeft(e.Left);
             var cond = new List<string>();
             Frag relem;
-            string right = JoinRight(e.Right, cond, out relem);
+            string right = JoinRight(e.Right, cond, out relem, e.ExpressionKind == DbExpressionKind.LeftOuterJoin);
             Push(e.Left.VariableName, left.Elem);
             Push(e.Right.VariableName, relem);
             cond.Insert(0, S(e.JoinCondition));

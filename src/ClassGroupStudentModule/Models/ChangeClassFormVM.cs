@@ -112,8 +112,8 @@ namespace ClassLibrary.Service.ClassGroupStudentModule.Models
 		{
 			var selectListItems = new List<SelectListItem>();
 
-			// Only classes of the chosen level are offered, sorted by name.
-			var classGroups = db.ClassGroups.Where(cg => cg.ClassLevel.ClassLevelId == ClassLevelId).OrderBy(cg => cg.ClassGroupName).ToList();
+			// Only classes of the chosen level in the chosen education year are offered, sorted by name.
+			var classGroups = db.ClassGroups.Where(cg => cg.ClassLevel.ClassLevelId == ClassLevelId && cg.EducationYear.EducationYearId == EducationYearId).OrderBy(cg => cg.ClassGroupName).ToList();
 
 			foreach (var e in classGroups)
 			{
