@@ -4,7 +4,8 @@
 set -eu
 cd "$(dirname "$0")"
 ROOT=$PWD
-DATA=$ROOT/.mariadb
+# Outside the checkout, so the mysql user can reach it wherever the checkout lies.
+DATA=/tmp/classlibrary-mariadb-$(echo "$ROOT" | md5sum | cut -c1-8)
 SOCK=$DATA/mysqld.sock
 PORT=3306
 export MONO_IOMAP=all
