@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClassLibrary.Entities.DataAccessLayer;
+using ClassLibrary.Entities.Models;
 using ClassLibrary.Service.PaymentCancellationInformationModule;
 using ClassLibrary.Service.PaymentCancellationInformationModule.Models;
 using ClassLibrary.Service.PaymentCancellationModule;
@@ -45,6 +46,23 @@ namespace ClassLibrary.Service.Tests
             var detail = new PaymentService().LoadDetailPayment(paymentId);
             var line = detail.PaymentDetailVMs.Single();
             Assert.Equal("Petugas Kasir 20000 200000 50000 150000 30000", Row(detail.PaymentOfficer.Name, detail.Change, line.CostAmount, line.PreviousPaymentAmount, line.BillAmount, line.PaymentAmount));
+        }
+
+        [Fact]
+        public void GetBillData_BillsOnlyTheCostsOfTheStudentsOwnYearAndClassLevel()
+        {
+            using (var db = new DatabaseContext())
+            {
+                var year = new EducationYear { MonthFrom = MonthEnum.Juli, YearFrom = 2027, MonthTo = MonthEnum.Juni, YearTo = 2028, IsActive = true, School = db.Schools.Single() };
+                var seven = db.ClassLevels.Find(data.LevelSevenId);
+                var eight = db.ClassLevels.Find(data.LevelEightId);
+                db.Enrollments.Add(new Enrollment { Student = db.Students.Find(data.AniId), ClassGroup = new ClassGroup { ClassGroupName = "VIII-A", ClassLevel = eight, EducationYear = year }, EffectiveMonthFrom = MonthEnum.Juli, EffectiveYearFrom = 2027, EffectiveMonthTo = MonthEnum.Juni, EffectiveYearTo = 2028 });
+                db.EducationCosts.Add(new EducationCost { CostName = "SPP Juli", Cost = 250000, CostType = CostTypeEnum.PerClassLevel, DueDate = new DateTime(2027, 7, 15), ClassLevel = seven, EducationYear = year, IsActive = true });
+                db.EducationCosts.Add(new EducationCost { CostName = "SPP Agustus", Cost = 350000, CostType = CostTypeEnum.PerClassLevel, DueDate = new DateTime(2027, 8, 15), ClassLevel = eight, EducationYear = year, IsActive = true });
+                db.SaveChanges();
+            }
+
+            Assert.Equal(new[] { "Study Tour 150000", "SPP Januari 200000", "SPP Agustus 350000" }, Bill(data.AniId));
         }
 
         [Fact]

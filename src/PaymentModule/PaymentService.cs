@@ -67,7 +67,9 @@ namespace ClassLibrary.Service.PaymentModule
 
             // ToList pulls the costs into memory before Select, because BillDataVM reads the
             // database through its own properties and those reads cannot run inside the SQL query.
+            // A cost is billed only when an enrolment is in its education year and at its class level.
             List<BillDataVM> billDataVm = db.EducationCosts.Where(ec => classLevelIds.Contains(ec.ClassLevel.ClassLevelId) && ec.IsActive == true).ToList()
+                .Where(ec => enrollments.Any(e => e.ClassGroup.EducationYear.EducationYearId == ec.EducationYear.EducationYearId && e.ClassGroup.ClassLevel.ClassLevelId == ec.ClassLevel.ClassLevelId))
                 .Select(ec => new BillDataVM
                 {
                     IsBilled = ec.CostType == CostTypeEnum.OptionalCost ? ec.OptionalEducationCostChoosers.Where(s => s.StudentId == StudentId).Any() : true,
