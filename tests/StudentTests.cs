@@ -67,6 +67,27 @@ namespace ClassLibrary.Service.Tests
         }
 
         [Fact]
+        public void EditSave_KeepsThePostedAktifValue()
+        {
+            var studentId = new StudentService().CreateStudent(CreateForm("Dewi Kartika", "S-004", "9004"));
+            var edit = new StudentService().LoadEditForm(studentId);
+            edit.IsActive = false;
+            new StudentService().EditSave(edit);
+            using (var db = new DatabaseContext())
+            {
+                Assert.False(db.Students.Find(studentId).IsActive);
+            }
+
+            edit = new StudentService().LoadEditForm(studentId);
+            edit.IsActive = true;
+            new StudentService().EditSave(edit);
+            using (var db = new DatabaseContext())
+            {
+                Assert.True(db.Students.Find(studentId).IsActive);
+            }
+        }
+
+        [Fact]
         public void StudentForms_RejectDuplicateNis()
         {
             var aniId = new StudentService().CreateStudent(CreateForm("Ani Lestari", "S-001", "9001"));

@@ -159,8 +159,7 @@ namespace ClassLibrary.Service.StudentModule
         public int EditSave(StudentEditFormVM model)
         {
             // Builds a detached entity and marks it Modified, so every column is overwritten with
-            // the form values. IsActive is always set to true, so saving an edit reactivates a
-            // deactivated student.
+            // the form values, IsActive included.
             var student = new Student()
             {
                 StudentId = model.StudentId,
@@ -171,7 +170,7 @@ namespace ClassLibrary.Service.StudentModule
                 District = model.District,
                 Gender = model.Gender,
                 IdentificationNumber = model.IdentificationNumber,
-                IsActive = true,
+                IsActive = model.IsActive,
                 Name = model.Name,
                 NationalIdentificationNumber = model.NationalIdentificationNumber,
                 PlaceOfBirth = model.PlaceOfBirth,
