@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Security.Claims;
 using ClassLibrary.Entities.Models;
@@ -9,6 +7,7 @@ using ClassLibrary.Service.UserAccessModule;
 using ClassLibrary.Service.UserAccessModule.Models;
 using Microsoft.Owin;
 using Xunit;
+using static ClassLibrary.Service.Tests.TestDatabase;
 
 namespace ClassLibrary.Service.Tests
 {
@@ -91,13 +90,6 @@ namespace ClassLibrary.Service.Tests
                 new UserAccessService().EditUserAccess(edit);
             }
             return userId;
-        }
-
-        private static List<ValidationResult> Validate(object model)
-        {
-            var results = new List<ValidationResult>();
-            Validator.TryValidateObject(model, new ValidationContext(model), results, true);
-            return results;
         }
     }
 }

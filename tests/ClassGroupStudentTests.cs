@@ -1,12 +1,11 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Models;
 using ClassLibrary.Service.ClassGroupStudentModule;
 using ClassLibrary.Service.ClassGroupStudentModule.Models;
 using Xunit;
+using static ClassLibrary.Service.Tests.TestDatabase;
 
 namespace ClassLibrary.Service.Tests
 {
@@ -151,13 +150,6 @@ namespace ClassLibrary.Service.Tests
                 District = "Tanah Sareal",
                 IsActive = true
             };
-        }
-
-        private static List<ValidationResult> Validate(object model)
-        {
-            var results = new List<ValidationResult>();
-            Validator.TryValidateObject(model, new ValidationContext(model), results, true);
-            return results;
         }
     }
 }

@@ -1,11 +1,10 @@
-using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Models;
 using ClassLibrary.Service.ClassGroupModule;
 using ClassLibrary.Service.ClassGroupModule.Models;
 using Xunit;
+using static ClassLibrary.Service.Tests.TestDatabase;
 
 namespace ClassLibrary.Service.Tests
 {
@@ -40,13 +39,6 @@ namespace ClassLibrary.Service.Tests
                 kelas2 = k2.ClassLevelId;
                 kelas7 = k7.ClassLevelId;
             }
-        }
-
-        private static List<ValidationResult> Validate(object vm)
-        {
-            var results = new List<ValidationResult>();
-            Validator.TryValidateObject(vm, new ValidationContext(vm), results, true);
-            return results;
         }
 
         private int Create(string name, int classLevelId, int educationYearId)

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Configuration;
 using System.Linq;
 using System.Security.Claims;
@@ -10,6 +8,7 @@ using ClassLibrary.Service.DatabaseConnectionModule;
 using ClassLibrary.Service.DatabaseConnectionModule.Models;
 using MySql.Data.MySqlClient;
 using Xunit;
+using static ClassLibrary.Service.Tests.TestDatabase;
 
 namespace ClassLibrary.Service.Tests
 {
@@ -77,13 +76,6 @@ namespace ClassLibrary.Service.Tests
             var wrong = Validate(new VerificationFormVM { License = "ABCDEF123456" });
             Assert.Equal("Lisensi tidak sama dengan yang terdaftar", wrong.Single().ErrorMessage);
             Assert.Empty(Validate(new VerificationFormVM { License = trial.License }));
-        }
-
-        private static List<ValidationResult> Validate(object model)
-        {
-            var results = new List<ValidationResult>();
-            Validator.TryValidateObject(model, new ValidationContext(model), results, true);
-            return results;
         }
 
         private static void DropDatabase(string name)

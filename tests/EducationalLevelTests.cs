@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Models;
@@ -79,9 +78,7 @@ namespace ClassLibrary.Service.Tests
 
             foreach (var vm in new object[] { create, edit })
             {
-                var results = new List<ValidationResult>();
-                Assert.False(Validator.TryValidateObject(vm, new ValidationContext(vm), results, true));
-                Assert.Equal("NumberOfSchoolYears", results.Single().MemberNames.Single());
+                Assert.Equal("NumberOfSchoolYears", TestDatabase.Validate(vm).Single().MemberNames.Single());
             }
         }
 

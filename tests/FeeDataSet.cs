@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Models;
@@ -72,9 +71,7 @@ namespace ClassLibrary.Service.Tests
 
         public static List<string> Errors(object vm)
         {
-            var results = new List<ValidationResult>();
-            Validator.TryValidateObject(vm, new ValidationContext(vm), results, true);
-            return results.SelectMany(r => r.MemberNames).ToList();
+            return TestDatabase.Validate(vm).SelectMany(r => r.MemberNames).ToList();
         }
 
         public static string Row(params object[] values)

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Models;
@@ -7,6 +5,7 @@ using ClassLibrary.Service.Models;
 using ClassLibrary.Service.SchoolModule;
 using ClassLibrary.Service.SchoolModule.Models;
 using Xunit;
+using static ClassLibrary.Service.Tests.TestDatabase;
 
 namespace ClassLibrary.Service.Tests
 {
@@ -53,13 +52,6 @@ namespace ClassLibrary.Service.Tests
         {
             var form = new SchoolCreateFormVM { Name = name, EducationalLevelId = levelId, InstitutionBranchId = branchId, Address = "Jl. Dago", Province = "Jabar", City = "Bandung", District = "Coblong" };
             return new SchoolService().CreateSchool(form);
-        }
-
-        private static List<ValidationResult> Validate(object vm)
-        {
-            var results = new List<ValidationResult>();
-            Validator.TryValidateObject(vm, new ValidationContext(vm), results, true);
-            return results;
         }
 
         [Fact]

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.IO;
 using System.Linq;
 using System.Web;
@@ -11,6 +9,7 @@ using ClassLibrary.Service.StudentModule;
 using ClassLibrary.Service.StudentModule.Models;
 using OfficeOpenXml;
 using Xunit;
+using static ClassLibrary.Service.Tests.TestDatabase;
 
 namespace ClassLibrary.Service.Tests
 {
@@ -170,13 +169,6 @@ namespace ClassLibrary.Service.Tests
                 City = "Bogor",
                 District = "Tanah Sareal"
             };
-        }
-
-        private static List<ValidationResult> Validate(object model)
-        {
-            var results = new List<ValidationResult>();
-            Validator.TryValidateObject(model, new ValidationContext(model), results, true);
-            return results;
         }
 
         private static void Enrol(int studentId)

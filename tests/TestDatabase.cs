@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using System.Configuration;
 using ClassLibrary.Entities.DataAccessLayer;
 using MySql.Data.MySqlClient;
@@ -6,7 +8,7 @@ namespace ClassLibrary.Service.Tests
 {
     /// <summary>
     /// Drops both test databases and lets the contexts create them again with their first-run
-    /// data, so every test starts from empty databases.
+    /// data, so every test starts from empty databases; and validates a form as MVC would.
     /// </summary>
     public static class TestDatabase
     {
@@ -31,6 +33,13 @@ namespace ClassLibrary.Service.Tests
             {
                 context.Database.Initialize(true);
             }
+        }
+
+        public static List<ValidationResult> Validate(object model)
+        {
+            var results = new List<ValidationResult>();
+            Validator.TryValidateObject(model, new ValidationContext(model), results, true);
+            return results;
         }
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Helper;
@@ -8,6 +6,7 @@ using ClassLibrary.Entities.Models;
 using ClassLibrary.Service.UserAccessModule;
 using ClassLibrary.Service.UserAccessModule.Models;
 using Xunit;
+using static ClassLibrary.Service.Tests.TestDatabase;
 
 namespace ClassLibrary.Service.Tests
 {
@@ -120,13 +119,6 @@ namespace ClassLibrary.Service.Tests
         private static string SelectedModules(UserAccessDetailVM detail)
         {
             return string.Join(",", detail.UserAccessDetailDetailApplicationModuleVMs.Where(m => m.IsSelected).Select(m => m.Module).OrderBy(m => m));
-        }
-
-        private static List<ValidationResult> Validate(object model)
-        {
-            var results = new List<ValidationResult>();
-            Validator.TryValidateObject(model, new ValidationContext(model), results, true);
-            return results;
         }
     }
 }
