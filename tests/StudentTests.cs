@@ -153,6 +153,36 @@ namespace ClassLibrary.Service.Tests
             Assert.Equal("FileUpload", Validate(ImportForm(bytes, "siswa.xls")).Single().MemberNames.Single());
         }
 
+        [Fact]
+        public void ImportStudentSave_RowRefusedByTheDatabase_LeavesTheRowsAfterItToBeSaved()
+        {
+            // A rule of the database, not of the form, refuses the second row's postal code.
+            using (var db = new DatabaseContext())
+            {
+                db.Database.ExecuteSqlCommand("ALTER TABLE Students ADD CONSTRAINT PostalCodeLength CHECK (CHAR_LENGTH(PostalCode) <= 5)");
+            }
+            var bytes = Workbook(p =>
+            {
+                var sheet = p.Workbook.Worksheets[1];
+                ImportRow(sheet, 2, "Ani Lestari", "S-001", "P");
+                ImportRow(sheet, 3, "Budi Santoso", "S-002", "L");
+                sheet.Cells["I3"].Value = "161610";
+                ImportRow(sheet, 4, "Citra Dewi", "S-003", "P");
+            });
+
+            using (var result = new ExcelPackage(new StudentService().ImportStudentSave(ImportForm(bytes, "siswa.xlsx"))))
+            {
+                var sheet = result.Workbook.Worksheets[1];
+                Assert.Equal("Sukses", sheet.Cells["N2"].Text);
+                Assert.StartsWith("Gagal", sheet.Cells["N3"].Text);
+                Assert.Equal("Sukses", sheet.Cells["N4"].Text);
+            }
+            using (var db = new DatabaseContext())
+            {
+                Assert.Equal(new[] { "S-001", "S-003" }, db.Students.OrderBy(s => s.Name).Select(s => s.IdentificationNumber));
+            }
+        }
+
         private static StudentCreateFormVM CreateForm(string name, string nis, string nisn)
         {
             return new StudentCreateFormVM

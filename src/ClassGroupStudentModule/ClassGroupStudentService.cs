@@ -125,6 +125,11 @@ namespace ClassLibrary.Service.ClassGroupStudentModule
             Student student = db.Students.Where(s => s.StudentId == StudentId).FirstOrDefault();
             ClassGroup classGroup = db.ClassGroups.Where(cg => cg.ClassGroupId == ClassGroupId).FirstOrDefault();
             Enrollment enrollment = db.Enrollments.Where(e => e.ClassGroup.ClassGroupId == ClassGroupId && e.Student.StudentId == StudentId).FirstOrDefault();
+            // A repeated request finds the student already out of this class.
+            if (enrollment == null)
+            {
+                return "Siswa tidak berada di kelas ini";
+            }
             // Counts this student's payment details for the class level.
             var PaymentInClassLevel = db.PaymentDetails
                 .Where(pd => pd.EducationCost.ClassLevel.ClassLevelId == enrollment.ClassGroup.ClassLevel.ClassLevelId && pd.Payment.Student.StudentId == StudentId).ToList();

@@ -58,9 +58,12 @@ namespace ClassLibrary.Service.EducationCostOptionalRegistrationModule
 
         public EducationCostOptionalSearchStudentFormVM LoadSearchStudentForm(EducationCostOptionalSearchStudentFormVM model)
         {
-            // Null when the id matches nothing; the next query then fails when it reads
-            // ClassLevel.
+            // Null when the id matches nothing; the form's empty Results are then shown.
             var educationCost = db.EducationCosts.Where(e => e.EducationCostId == model.EducationCostId).FirstOrDefault();
+            if (educationCost == null)
+            {
+                return model;
+            }
 
             // Students qualify if any enrolment, in any year, is in the cost's class level.
             var query = db.Students.Where(s => s.Enrolments.Where(e => e.ClassGroup.ClassLevel.ClassLevelId == educationCost.ClassLevel.ClassLevelId).Any()).AsQueryable();

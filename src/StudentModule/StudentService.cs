@@ -122,8 +122,18 @@ namespace ClassLibrary.Service.StudentModule
             };
 
             db.Students.Add(student);
-            // The StudentId read below is filled in only after SaveChanges.
-            db.SaveChanges();
+            // The StudentId read below is filled in only after SaveChanges. A student that fails
+            // to save is detached, so a later save through this context (the import's next row)
+            // does not try it again.
+            try
+            {
+                db.SaveChanges();
+            }
+            catch
+            {
+                db.Entry(student).State = System.Data.Entity.EntityState.Detached;
+                throw;
+            }
 
             return student.StudentId;
         }

@@ -27,13 +27,13 @@ namespace ClassLibrary.Service.StudentInformationModule.Models
         {
             get
             {
-                // Ordered in memory by education year name, class group name, then start month,
-                // then start year.
+                // Ordered in memory by education year name, class group name, then start year,
+                // then start month.
                 return db.Enrollments.Where(e => e.Student.StudentId == StudentId).ToList()
                     .OrderBy(e => e.ClassGroup.EducationYear.EducationYearName)
                     .ThenBy(e => e.ClassGroup.ClassGroupName)
-                    .ThenBy(e => e.EffectiveMonthFrom)
-                    .ThenBy(e => e.EffectiveYearFrom).ToList();
+                    .ThenBy(e => e.EffectiveYearFrom)
+                    .ThenBy(e => e.EffectiveMonthFrom).ToList();
             }
         }
     }

@@ -81,18 +81,18 @@ namespace ClassLibrary.Service.StudentModule.Models
         public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
         {
             // The stored row for this StudentId, used to tell "unchanged value" apart from "taken
-            // by someone else".
+            // by someone else"; with no stored row, any holder of the number is someone else.
             var student = db.Students.Where(s => s.StudentId == this.StudentId).FirstOrDefault();
             // A duplicate NIS is reported only when the number exists and differs from this
             // student's stored one, so saving an unchanged NIS passes.
             if (db.Students.Where(s => s.IdentificationNumber == this.IdentificationNumber).FirstOrDefault() != null
-                && student.IdentificationNumber != this.IdentificationNumber)
+                && (student == null || student.IdentificationNumber != this.IdentificationNumber))
                 yield return new System.ComponentModel.DataAnnotations.ValidationResult("Data sudah ada", new[] { "IdentificationNumber" });
 
             // Same rule for NISN; each clash is reported on its own field, so both can fail at
             // once.
             if (db.Students.Where(s => s.NationalIdentificationNumber == this.NationalIdentificationNumber).FirstOrDefault() != null
-                && student.NationalIdentificationNumber != this.NationalIdentificationNumber)
+                && (student == null || student.NationalIdentificationNumber != this.NationalIdentificationNumber))
                 yield return new System.ComponentModel.DataAnnotations.ValidationResult("Data sudah ada", new[] { "NationalIdentificationNumber" });
         }
     }
