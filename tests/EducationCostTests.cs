@@ -27,6 +27,7 @@ namespace ClassLibrary.Service.Tests
             Assert.Equal(new[] { "VII", "VIII" }, create.ClassLevels().Select(i => i.Text));
             Assert.Empty(Errors(create));
             Assert.Equal(new[] { "ClassLevelId" }, Errors(new EducationCostCreateFormVM { EducationYearId = data.EducationYearId, CostName = "x", CostStr = "1", DueDate = DateTime.Today }));
+            Assert.Equal(new[] { "CostStr" }, Errors(new EducationCostCreateFormVM { EducationYearId = data.EducationYearId, CostName = "x", CostStr = "Rp 1.250.000", ClassLevelId = data.LevelEightId, DueDate = DateTime.Today }));
             int id = new EducationCostService().CreateEducationCost(create).EducationCostId;
 
             Assert.Equal(new[] { "Seragam", "Uang Gedung" }, Search(new EducationCostSearchFormVM { EducationYearId = data.EducationYearId, ClassLevelId = data.LevelEightId }));
@@ -56,6 +57,8 @@ namespace ClassLibrary.Service.Tests
             tuition.CostType = CostTypeEnum.OptionalCost;
             tuition.ClassLevelId = data.LevelEightId;
             Assert.Equal(new[] { "CostType", "ClassLevelId" }, Errors(tuition));
+            tuition.CostStr = "tiga ratus ribu";
+            Assert.Equal(new[] { "CostStr", "CostType", "ClassLevelId" }, Errors(tuition));
 
             var tour = new EducationCostService().LoadEditForm(data.StudyTourId);
             tour.CostType = CostTypeEnum.PerClassLevel;

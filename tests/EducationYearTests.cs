@@ -64,6 +64,18 @@ namespace ClassLibrary.Service.Tests
             CreateYear(school, 2019, new string[0], new[] { "2X" });
             CreateYear(other, 2020, new[] { "7A" });
 
+            // A count changed after its rows exist tops the rows up or cuts them back to it.
+            var form = new EducationYearService().LoadCreateForm(new EducationYearCreateFromVM { SchoolId = school });
+            var count = form.EducationYearCreateFromClassLevelCountVMs[0];
+            count.ClassLevelCount = 2;
+            form = new EducationYearService().LoadCreateForm(form);
+            count.ClassLevelCount = 3;
+            form = new EducationYearService().LoadCreateForm(form);
+            Assert.Equal(3, count.EducationYearCreateFromClassLevelDetailVMs.Count);
+            count.ClassLevelCount = 1;
+            form = new EducationYearService().LoadCreateForm(form);
+            Assert.Single(count.EducationYearCreateFromClassLevelDetailVMs);
+
             var found = new EducationYearService().GetEducationYear(new EducationYearSearchFormVM { SchoolId = school }).Results.ToList();
             Assert.Equal(new[] { "Juli 2019 - Juni 2020", "Juli 2020 - Juni 2021" }, found.Select(r => r.EducationYearName));
             // Each class level of the school's level with its own groups (EF leaves an OUTER APPLY here).

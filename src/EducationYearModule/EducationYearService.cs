@@ -71,9 +71,15 @@ namespace ClassLibrary.Service.EducationYearModule
                 {
                     if (model.EducationYearCreateFromClassLevelCountVMs[i].EducationYearCreateFromClassLevelDetailVMs.Count() != model.EducationYearCreateFromClassLevelCountVMs[i].ClassLevelCount)
                     {
-                        for (int z = 0; z < model.EducationYearCreateFromClassLevelCountVMs[i].ClassLevelCount; z++)
+                        // Rows already there are kept: only the missing ones are added, and rows
+                        // past a lowered count are dropped.
+                        for (int z = model.EducationYearCreateFromClassLevelCountVMs[i].EducationYearCreateFromClassLevelDetailVMs.Count(); z < model.EducationYearCreateFromClassLevelCountVMs[i].ClassLevelCount; z++)
                         {
                             model.EducationYearCreateFromClassLevelCountVMs[i].EducationYearCreateFromClassLevelDetailVMs.Add(new EducationYearCreateFromClassLevelDetailVM { });
+                        }
+                        while (model.EducationYearCreateFromClassLevelCountVMs[i].EducationYearCreateFromClassLevelDetailVMs.Count() > model.EducationYearCreateFromClassLevelCountVMs[i].ClassLevelCount)
+                        {
+                            model.EducationYearCreateFromClassLevelCountVMs[i].EducationYearCreateFromClassLevelDetailVMs.RemoveAt(model.EducationYearCreateFromClassLevelCountVMs[i].ClassLevelCount.Value);
                         }
                     }
                 }
@@ -249,7 +255,11 @@ namespace ClassLibrary.Service.EducationYearModule
                     var classgroupdb = db.ClassGroups.Where(cg => cg.ClassGroupId == item.ClassGroupId).FirstOrDefault();
                     if (item.IsDeleteRequsted == true)
                     {
-                        db.ClassGroups.Remove(classgroupdb);
+                        // A class group that is already gone needs no removal.
+                        if (classgroupdb != null)
+                        {
+                            db.ClassGroups.Remove(classgroupdb);
+                        }
                     }
                     else
                     {

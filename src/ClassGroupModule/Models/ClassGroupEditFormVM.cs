@@ -69,13 +69,11 @@ namespace ClassLibrary.Service.ClassGroupModule.Models
         /// </summary>
         public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
         {
-            // Assumes ClassGroupId names an existing row; the next line reads its members without
-            // a null check.
             ClassGroup classGroupOriginal = db.ClassGroups.Where(cg => cg.ClassGroupId == ClassGroupId).FirstOrDefault();
 
-            // The duplicate lookup runs only when name, level or year differs from the stored
-            // values, because otherwise the lookup would find this same row.
-            if (classGroupOriginal.ClassGroupName != ClassGroupName || classGroupOriginal.ClassLevel.ClassLevelId != ClassLevelId || classGroupOriginal.EducationYear.EducationYearId != EducationYearId)
+            // The duplicate lookup runs only when there is no stored row or name, level or year
+            // differs from its values, because otherwise the lookup would find this same row.
+            if (classGroupOriginal == null || classGroupOriginal.ClassGroupName != ClassGroupName || classGroupOriginal.ClassLevel.ClassLevelId != ClassLevelId || classGroupOriginal.EducationYear.EducationYearId != EducationYearId)
             {
                 if (db.ClassGroups.Where(cg => cg.ClassGroupName == ClassGroupName && cg.ClassLevel.ClassLevelId == ClassLevelId && cg.EducationYear.EducationYearId == EducationYearId).FirstOrDefault() != null)
                 {

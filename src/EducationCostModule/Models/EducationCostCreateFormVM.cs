@@ -30,8 +30,8 @@ namespace ClassLibrary.Service.EducationCostModule.Models
         [Display(Name = "Biaya")]
         public string CostStr { get; set; }
         /// <summary>
-        /// Dots are stripped before parsing, so "1.500.000" becomes 1500000. Other non-digits make
-        /// decimal.Parse throw; an empty string gives zero.
+        /// Dots are stripped before parsing, so "1.500.000" becomes 1500000. An empty string, or
+        /// text that is still not a number, gives zero; Validate reports the latter.
         /// </summary>
         public virtual decimal Cost
         {
@@ -43,7 +43,8 @@ namespace ClassLibrary.Service.EducationCostModule.Models
                 }
                 else
                 {
-                    return decimal.Parse(this.CostStr.Replace(".", ""));
+                    decimal cost;
+                    return decimal.TryParse(this.CostStr.Replace(".", ""), out cost) ? cost : decimal.Zero;
                 }
             }
         }
@@ -89,6 +90,12 @@ namespace ClassLibrary.Service.EducationCostModule.Models
         /// </summary>
         public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
         {
+            decimal cost;
+            if (!string.IsNullOrEmpty(this.CostStr) && !decimal.TryParse(this.CostStr.Replace(".", ""), out cost))
+            {
+                yield return new ValidationResult("Biaya harus berupa angka", new[] { "CostStr" });
+            }
+
             if (this.EducationYearId > 0)
             {
                 if (this.ClassLevels().Count() <= 0)

@@ -63,8 +63,8 @@ namespace ClassLibrary.Service.EducationCostModule.Models
        
         /// <summary>
         /// Dots are stripped before parsing, so "1.500.000" becomes 1500000. The parse uses the
-        /// current culture, and text that is still not a number after stripping throws a
-        /// FormatException.
+        /// current culture, and text that is still not a number after stripping gives 0, which
+        /// Validate reports.
         /// </summary>
         [DataType(DataType.Currency)]
         public virtual decimal Cost
@@ -77,7 +77,8 @@ namespace ClassLibrary.Service.EducationCostModule.Models
                     return 0;
                 } else
                 {
-                    return Decimal.Parse(CostStr.Replace(".", ""));
+                    Decimal cost;
+                    return Decimal.TryParse(CostStr.Replace(".", ""), out cost) ? cost : 0;
                 }
             }
         }
@@ -154,6 +155,11 @@ namespace ClassLibrary.Service.EducationCostModule.Models
         /// </summary>
         public IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> Validate(ValidationContext validationContext)
         {
+            Decimal cost;
+            if (!String.IsNullOrEmpty(CostStr) && !Decimal.TryParse(CostStr.Replace(".", ""), out cost))
+            {
+                yield return new ValidationResult("Biaya harus berupa angka", new[] { "CostStr" });
+            }
             EducationCost educationCost = db.EducationCosts.Where(e => e.EducationCostId == EducationCostId).FirstOrDefault();
             List<PaymentDetail> paymentDetails = db.PaymentDetails.Where(pd => pd.EducationCost.EducationCostId == EducationCostId).ToList();
             // An optional fee that students have already signed up for cannot switch to another

@@ -24,9 +24,8 @@ namespace ClassLibrary.Service.EducationYearModule.Models
         {
             get
             {
-                // Queries the database on every read; FirstOrDefault returns null when no class
-                // level has this id, so reading Name then throws NullReferenceException.
-                return db.ClassLevels.Where(cl => cl.ClassLevelId == ClassLevelId).FirstOrDefault().Name;
+                // Queries the database on every read; null when no class level has this id.
+                return db.ClassLevels.Where(cl => cl.ClassLevelId == ClassLevelId).Select(cl => cl.Name).FirstOrDefault();
             }
         }
 

@@ -35,9 +35,8 @@ namespace ClassLibrary.Service.EducationYearModule.Models
             //validasi, untuk proses hapus data harus tidak ada enrollment
             if (this.IsDeleteRequsted && this.ClassGroupId > 0)
             {
-                // FirstOrDefault returns null when no class group has this id, and the following
-                // member access then throws instead of yielding a result.
-                var countEnrollment = this.db.ClassGroups.Where(cg => cg.ClassGroupId == this.ClassGroupId).FirstOrDefault().Enrolments.Count();
+                // A class group that is already gone counts no students.
+                var countEnrollment = this.db.ClassGroups.Where(cg => cg.ClassGroupId == this.ClassGroupId).Select(cg => cg.Enrolments.Count()).FirstOrDefault();
                 if (countEnrollment > 0)
                 {
                     // The error is attached to ClassGroupNameOld so it shows beside the existing
