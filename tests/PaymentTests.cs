@@ -36,8 +36,15 @@ namespace ClassLibrary.Service.Tests
             var tour = form.BillDataVMs.Single(b => b.EducationCostId == data.StudyTourId);
             tour.PaymentAmountStr = "150.001";
             Assert.Equal(new[] { "PaymentAmountStr" }, Errors(tour));
+            tour.PaymentAmountStr = "tiga puluh ribu";
+            Assert.Equal(new[] { "PaymentAmountStr" }, Errors(tour));
             tour.PaymentAmountStr = "30.000";
             Assert.Equal(new[] { "MoneyReceivedAmountStr" }, Errors(form));
+            form.MoneyReceivedAmountStr = "lima puluh ribu";
+            Assert.Equal(new[] { "MoneyReceivedAmountStr" }, Errors(form));
+            form.PaymentAmmountSumStr = "tiga puluh ribu";
+            Assert.Equal(new[] { "PaymentAmmountSumStr" }, Errors(form));
+            form.PaymentAmmountSumStr = "30.000";
             form.MoneyReceivedAmountStr = "50.000";
             Assert.Empty(Errors(form));
 

@@ -22,13 +22,12 @@ namespace ClassLibrary.Service.PaymentCancellationInformationModule
             {
                 var paymentDate = (DateTime)model.PaymentDate;
 
-                // The day's bounds run from 00:00:00 to 23:59:59, so a chosen 5 March matches 5
-                // March 00:00:00 through 5 March 23:59:59. A time after 23:59:59 but before
-                // midnight falls outside.
+                // The day's bounds run from 00:00:00 up to midnight of the next day, so a chosen 5
+                // March matches every time of 5 March.
                 var dtPaymentFrom = new DateTime(paymentDate.Year, paymentDate.Month, paymentDate.Day, 0, 0, 0);
-                var dtPaymentTo = new DateTime(paymentDate.Year, paymentDate.Month, paymentDate.Day, 23, 59, 59);
+                var dtPaymentTo = dtPaymentFrom.AddDays(1);
 
-                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentDate <= dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
+                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentDate < dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
             }
 
             if (model.PaymentCancellationDate != null)
@@ -38,9 +37,9 @@ namespace ClassLibrary.Service.PaymentCancellationInformationModule
                 // Same whole-day window as the payment date, applied to the cancellation
                 // timestamp.
                 var dtPaymentFrom = new DateTime(paymentCancellationDate.Year, paymentCancellationDate.Month, paymentCancellationDate.Day, 0, 0, 0);
-                var dtPaymentTo = new DateTime(paymentCancellationDate.Year, paymentCancellationDate.Month, paymentCancellationDate.Day, 23, 59, 59);
+                var dtPaymentTo = dtPaymentFrom.AddDays(1);
 
-                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentCancellationDate <= dtPaymentTo && p.PaymentCancellationDate >= dtPaymentFrom);
+                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentCancellationDate < dtPaymentTo && p.PaymentCancellationDate >= dtPaymentFrom);
             }
 
             if (!string.IsNullOrEmpty(model.IdentificationNumber))

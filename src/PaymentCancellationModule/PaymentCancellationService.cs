@@ -23,8 +23,8 @@ namespace ClassLibrary.Service.PaymentCancellationModule
             {
                 var selectedPaymentDate = model.PaymentDate.Value;
                 var dtPaymentFrom = new DateTime(selectedPaymentDate.Year, selectedPaymentDate.Month, selectedPaymentDate.Day, 0, 0, 0);
-                var dtPaymentTo = new DateTime(selectedPaymentDate.Year, selectedPaymentDate.Month, selectedPaymentDate.Day, 23, 59, 59);
-                qry = qry.Where(p => p.PaymentDate <= dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
+                var dtPaymentTo = dtPaymentFrom.AddDays(1);
+                qry = qry.Where(p => p.PaymentDate < dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
             }
             if (!string.IsNullOrEmpty(model.IdentificationNumber))
             {
@@ -67,9 +67,12 @@ namespace ClassLibrary.Service.PaymentCancellationModule
         /// </summary>
         public PaymentCancellation CancelPayment(PaymentCancellationCreateFormVM model)
         {
-            // A PaymentId with no matching payment leaves this null, and the next statement then
-            // throws.
+            // A PaymentId with no matching payment, such as one already cancelled, gives null.
             var payment = db.Payments.Where(p => p.PaymentId == model.PaymentId).FirstOrDefault();
+            if (payment == null)
+            {
+                return null;
+            }
             var newPaymentCancellation =
                 new PaymentCancellation
                 {

@@ -25,10 +25,10 @@ namespace ClassLibrary.Service.PaymentInformationModule
             {
                 var selectedPaymentDate = model.PaymentDate.Value;
                 var dtPaymentFrom = new DateTime(selectedPaymentDate.Year, selectedPaymentDate.Month, selectedPaymentDate.Day, 0, 0, 0);
-                // The day's range ends at 23:59:59, so a payment in the last second of the day,
-                // after that time, is left out.
-                var dtPaymentTo = new DateTime(selectedPaymentDate.Year, selectedPaymentDate.Month, selectedPaymentDate.Day, 23, 59, 59);
-                qry = qry.Where(p => p.PaymentDate <= dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
+                // The day's range ends before midnight of the next day, so the whole last second
+                // of the day is in it.
+                var dtPaymentTo = dtPaymentFrom.AddDays(1);
+                qry = qry.Where(p => p.PaymentDate < dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
             }
             if (!string.IsNullOrEmpty(model.IdentificationNumber))
             {

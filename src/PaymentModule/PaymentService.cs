@@ -138,6 +138,10 @@ namespace ClassLibrary.Service.PaymentModule
         public PaymentVM LoadDetailPayment(int PaymentId)
         {
             Payment payment = db.Payments.Where(p => p.PaymentId == PaymentId).FirstOrDefault();
+            if (payment == null)
+            {
+                return null;
+            }
 
             var model = new PaymentVM();
 

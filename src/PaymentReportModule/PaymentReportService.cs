@@ -88,11 +88,9 @@ namespace ClassLibrary.Service.PaymentReportModule
                 TotalPayment = totalPayment
             };
 
-            // MonthYearId values 1 and 12 are taken as the first and last months of the year; if
-            // either is missing from this year's months, the boundary dates below dereference
-            // null.
-            MonthYear monthYearFirst = monthYears.Where(m => m.MonthYearId == 1).FirstOrDefault();
-            MonthYear monthYearLast = monthYears.Where(m => m.MonthYearId == 12).FirstOrDefault();
+            // The first and last of the year's months, however many months the year has.
+            MonthYear monthYearFirst = monthYears.FirstOrDefault();
+            MonthYear monthYearLast = monthYears.LastOrDefault();
 
             // The bill is spread evenly across the year's months, so a total of 12000 over 12
             // months gives 1000 per month. Payments are matched by calendar year and month of the
@@ -147,7 +145,8 @@ namespace ClassLibrary.Service.PaymentReportModule
                 ).ToList();
 
             // Sorting by Order keeps the early bucket first and the late bucket last, so
-            // MonthYearId must run 1 to 12 for the months to fall between them.
+            // MonthYearId, which runs from 1, must stay within 12 for the months to fall between
+            // them.
             model.LineChartDataPaymentVsBills = lineChartData.OrderBy(lc => lc.Order).ToList();
 
             //Per Class Level

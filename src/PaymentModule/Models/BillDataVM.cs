@@ -90,13 +90,19 @@ namespace ClassLibrary.Service.PaymentModule.Models
                 }
 
                 // Dots are removed as thousand separators, so "1.500.000" parses as 1500000; text
-                // that is still not a number makes Parse throw.
-                return decimal.Parse(PaymentAmountStr.Replace(".", ""));
+                // that is still not a number gives 0, and Validate reports it.
+                decimal paymentAmount;
+                return decimal.TryParse(PaymentAmountStr.Replace(".", ""), out paymentAmount) ? paymentAmount : 0;
             }
         }
 
         public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
         {
+            decimal paymentAmount;
+            if (!string.IsNullOrEmpty(this.PaymentAmountStr) && !decimal.TryParse(this.PaymentAmountStr.Replace(".", ""), out paymentAmount))
+            {
+                yield return new ValidationResult("Jumlah pembayaran harus berupa angka", new[] { "PaymentAmountStr" });
+            }
 
             if (this.PaymentAmount > 0)
             {

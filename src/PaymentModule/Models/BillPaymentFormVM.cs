@@ -46,8 +46,10 @@ namespace ClassLibrary.Service.PaymentModule.Models
                     return 0;
                 }
 
-                // Dots are stripped as thousand separators, for example "250.000" becomes 250000.
-                return decimal.Parse(PaymentAmmountSumStr.Replace(".", ""));
+                // Dots are stripped as thousand separators, for example "250.000" becomes 250000;
+                // text that is not a number gives 0, as do the amounts below.
+                decimal paymentAmmountSum;
+                return decimal.TryParse(PaymentAmmountSumStr.Replace(".", ""), out paymentAmmountSum) ? paymentAmmountSum : 0;
             }
         }
 
@@ -65,7 +67,8 @@ namespace ClassLibrary.Service.PaymentModule.Models
                     return 0;
                 }
 
-                return decimal.Parse(MoneyReceivedAmountStr.Replace(".", ""));
+                decimal moneyReceivedAmount;
+                return decimal.TryParse(MoneyReceivedAmountStr.Replace(".", ""), out moneyReceivedAmount) ? moneyReceivedAmount : 0;
             }
         }
 
@@ -82,7 +85,8 @@ namespace ClassLibrary.Service.PaymentModule.Models
                     return 0;
                 }
 
-                return decimal.Parse(ChangeStr.Replace(".", ""));
+                decimal change;
+                return decimal.TryParse(ChangeStr.Replace(".", ""), out change) ? change : 0;
             }
         }
 
@@ -96,7 +100,8 @@ namespace ClassLibrary.Service.PaymentModule.Models
 
         public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
         {
-            // A total of 0 also covers an empty field, since the parsed value then returns 0.
+            // A total of 0 also covers an empty field or one that is not a number, since the parsed
+            // value then returns 0.
             if (PaymentAmmountSum == 0)
             {
                 yield return new ValidationResult("Silahkan isi minimal 1 item pembayaran", new[] { "PaymentAmmountSumStr" });
@@ -115,12 +120,12 @@ namespace ClassLibrary.Service.PaymentModule.Models
             get
             {
                 // Loaded into memory first so the ordering can walk the ClassGroup navigation;
-                // month sorts before year within a class group.
+                // year sorts before month within a class group.
                 return db.Enrollments.Where(e => e.Student.StudentId == this.StudentId).ToList()
                         .OrderBy(e => e.ClassGroup.EducationYear.EducationYearName)
                         .ThenBy(e => e.ClassGroup.ClassGroupName)
-                        .ThenBy(e => e.EffectiveMonthFrom)
                         .ThenBy(e => e.EffectiveYearFrom)
+                        .ThenBy(e => e.EffectiveMonthFrom)
                         .ToList();
             }
         }

@@ -46,8 +46,8 @@ namespace ClassLibrary.Service.PaymentModule.Models
         public virtual List<PaymentDetailVM> PaymentDetailVMs { get; set; }
         public virtual List<Enrollment> Enrollments {
             // The first ToList runs the query, so the ordering by year name, class group and start
-            // month is done in memory through lazy-loaded navigations.
-            get { return db.Enrollments.Where(e => e.Student.StudentId == StudentId).ToList().OrderBy(e => e.ClassGroup.EducationYear.EducationYearName).ThenBy(e => e.ClassGroup.ClassGroupName).ThenBy(e => e.EffectiveMonthFrom).ThenBy(e => e.EffectiveYearFrom).ToList(); }
+            // year and month is done in memory through lazy-loaded navigations.
+            get { return db.Enrollments.Where(e => e.Student.StudentId == StudentId).ToList().OrderBy(e => e.ClassGroup.EducationYear.EducationYearName).ThenBy(e => e.ClassGroup.ClassGroupName).ThenBy(e => e.EffectiveYearFrom).ThenBy(e => e.EffectiveMonthFrom).ToList(); }
         }
         public virtual Institution Institution {
             get {
