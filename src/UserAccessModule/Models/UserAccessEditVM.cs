@@ -1,55 +1,113 @@
+using ClassLibrary.Entities.DataAccessLayer;
+using ClassLibrary.Entities.Helper;
 using ClassLibrary.Entities.Models;
+using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using System.Web;
+using System.Linq;
 
 namespace ClassLibrary.Service.UserAccessModule.Models
 {
-    #region Edit
     /// <summary>
-    /// One module row on the edit form. ApplicationModuleId and IsSelected must be posted back,
-    /// because EditUserAccess works out additions and removals from them.
+    /// Edit form for a user; Validate adds the checks that attributes alone cannot express.
     /// </summary>
-    public class UserAccessEditDetailApplicationModuleVM
+    public class UserAccessEditVM : IValidatableObject
     {
-        [Required]
-        public int ApplicationModuleId { get; set; }
-
-        [Required]
-        [Display(Name = "Menu")]
-        public ModuleEnum Module { get; set; }
-
+        private DatabaseContext db = new DatabaseContext();
         /// <summary>
-        /// The text is always worked out from Module, and anything posted here is ignored.
+        /// Starts with every module unselected, one entry per ModuleEnum value, so a posted form
+        /// can bind IsSelected by index.
         /// </summary>
-        public string ModuleDisplayName
+        public UserAccessEditVM()
         {
-            get
+            UserAccessEditDetailApplicationModuleVMs = new List<UserAccessEditDetailApplicationModuleVM>();
+            foreach (ModuleEnum item in GetAllModule())
             {
-                return Entities.Helper.EnumHelper<ModuleEnum>.GetDisplayValue(this.Module);
-            }
-            set
-            {
+                UserAccessEditDetailApplicationModuleVMs.Add(new UserAccessEditDetailApplicationModuleVM
+                {
+                    Module = item,
+                    IsSelected = false
+                });
             }
         }
 
         [Required]
-        [Display(Name = "Menu")]
-        public bool IsSelected { get; set; }
-    }
-
-    public class UserAccessEditDetailSchoolVM
-    {
-        [Required]
-        [Display(Name = "Sekolah Id")]
-        public int SchoolId { get; set; }
+        public int UserId { get; set; }
 
         [Required]
-        [Display(Name = "Nama Sekolah")]
+        [Display(Name = "Email")]
+        [DataType(DataType.EmailAddress)]
+        public string Email { get; set; }
+
+        [Required]
+        [Display(Name = "Nama")]
         public string Name { get; set; }
 
         [Required]
-        [Display(Name = "Menu")]
-        public bool IsSelected { get; set; }
+        [Display(Name = "Jabatan")]
+        public string Tittle { get; set; }
+
+        [Required]
+        [Display(Name = "Unit / Divisi / Bagian")]
+        public string UnitDivisionDepartment { get; set; }
+
+        [Required]
+        [Display(Name = "Nomor Hp")]
+        public string MobileNumber { get; set; }
+
+        [Required]
+        [Display(Name = "Nomor Whats App")]
+        public string WhatsAppNumber { get; set; }
+
+        [Display(Name = "Nomor Tlp / Extension")]
+        public string TelephoneExtentionNumber { get; set; }
+
+        /// <summary>
+        /// Optional here, unlike the other fields: a blank password is meant to leave the stored
+        /// one unchanged.
+        /// </summary>
+        [Display(Name = "Kata Sandi (Kosongkan jika tidak diubah)")]
+        [DataType(DataType.Password)]
+        public string Password { get; set; }
+
+        [Display(Name = "Konfirmasi Kata Sandi (Kosongkan jika tidak diubah)")]
+        [DataType(DataType.Password)]
+        public string PasswordConfirmation { get; set; }
+
+        [Required]
+        [Display(Name = "Aktif")]
+        public bool IsActive { get; set; }
+
+        [Display(Name = "Berikan Akses ke Modul")]
+        public List<UserAccessEditDetailApplicationModuleVM> UserAccessEditDetailApplicationModuleVMs { get; set; }
+
+        public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
+        {
+
+            // Plain string comparison, so null and empty count as different; leaving one box blank
+            // and typing in the other fails.
+            if (Password != PasswordConfirmation)
+            {
+                yield return new ValidationResult("Tidak sama.", new[] { "PasswordConfirmation", "Email" });
+            }
+
+            // The uniqueness check runs only when the email differs from the stored one ignoring
+            // case, so keeping one's own email, even recased, is not reported as a duplicate.
+            // Throws if no user has UserId.
+            if (db.Users.Where(u => u.UserId == UserId).FirstOrDefault().Email.ToLower() != Email.ToLower())
+            {
+                // This lookup uses the database's own comparison, which may or may not ignore
+                // case.
+                if (db.Users.Where(u => u.Email == Email).FirstOrDefault() != null)
+                {
+                    yield return new ValidationResult("Email sudah ada", new[] { "Email" });
+                }
+            }
+        }
+
+        private Array GetAllModule()
+        {
+            return Enum.GetValues(typeof(ModuleEnum));
+        }
     }
-    #endregion Edit
 }
