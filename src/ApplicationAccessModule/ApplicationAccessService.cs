@@ -20,17 +20,17 @@ namespace ClassLibrary.Service.ApplicationAccessModule
         {
             var claims = new[]
             {
-                new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name", model.Email),
-                new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/emailaddress", model.Email),
-                new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier", model.User.UserId.ToString()),
+                new Claim(ClaimTypes.Name, model.Email),
+                new Claim(ClaimTypes.Email, model.Email),
+                new Claim(ClaimTypes.NameIdentifier, model.User.UserId.ToString()),
             }.ToList();
 
             // One role claim per assigned module, carrying the enum name, so role checks must use
             // the ModuleEnum member names. Requires model.User to be set, which happens in
             // LoginFormVM.Validate.
-            foreach (var rr in model.User.ApplicationModules)
+            foreach (var applicationModule in model.User.ApplicationModules)
             {
-                claims.Add(new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", rr.Module.ToString()));
+                claims.Add(new Claim(ClaimTypes.Role, applicationModule.Module.ToString()));
             }
 
             // The authentication type must match the one passed to SignOut in Logout.
@@ -68,7 +68,7 @@ namespace ClassLibrary.Service.ApplicationAccessModule
 
             // Throws if the nameidentifier claim is missing or not numeric, e.g. for an
             // unauthenticated request.
-            int userId = int.Parse(identity.Claims.Where(i => i.Type == "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier").FirstOrDefault().Value);
+            int userId = int.Parse(identity.Claims.Where(i => i.Type == ClaimTypes.NameIdentifier).FirstOrDefault().Value);
             // Returns null for a user deactivated since sign-in.
             var user = db.Users.Where(u => u.UserId == userId && u.IsActive == true).FirstOrDefault();
 

@@ -20,16 +20,14 @@ namespace ClassLibrary.Service.DatabaseConnectionModule
 
         public DatabaseConnectionFormVM LoadForm()
         {
-            var dbstring = db.DatabaseConnectionStrings.FirstOrDefault();
-            var model = new DatabaseConnectionFormVM
+            var entityModel = db.DatabaseConnectionStrings.FirstOrDefault();
+            return new DatabaseConnectionFormVM
             {
-                DatabaseType = dbstring.DatabaseType,
-                MSSQLLocalDBConnectionString = dbstring.MSSQLLocalDBConnectionString,
-                MSSQLServerConnectionString = dbstring.MSSQLServerConnectionString,
-                MYSQLConnectionString = dbstring.MYSQLConnectionString
+                DatabaseType = entityModel.DatabaseType,
+                MSSQLLocalDBConnectionString = entityModel.MSSQLLocalDBConnectionString,
+                MSSQLServerConnectionString = entityModel.MSSQLServerConnectionString,
+                MYSQLConnectionString = entityModel.MYSQLConnectionString
             };
-
-            return model;
         }
 
         /// <summary>

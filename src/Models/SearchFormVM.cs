@@ -31,20 +31,18 @@ namespace ClassLibrary.Service.Models
             RouteValueDictionary searchRouteDictionary = new RouteValueDictionary();
             List<string> exceptionColumns = new List<string> { "Results" };
 
-            searchRouteDictionary = new RouteValueDictionary();
-
             // Only non-virtual, non-null properties become route values; virtual marks computed or
             // result members, and Results is excluded by name.
             foreach (var p in this.GetType().GetProperties())
             {
                 if (!p.GetMethod.IsVirtual)
                 {
-                    string pn = p.Name;
-                    object pv = p.GetValue(this);
+                    string propertyName = p.Name;
+                    object propertyValue = p.GetValue(this);
 
-                    if (pv != null && !exceptionColumns.Contains(pn))
+                    if (propertyValue != null && !exceptionColumns.Contains(propertyName))
                     {
-                        searchRouteDictionary.Add(pn, pv);
+                        searchRouteDictionary.Add(propertyName, propertyValue);
                     }
                 }
             }

@@ -37,23 +37,23 @@ namespace ClassLibrary.Service.UserAccessModule
             // links rather than a null collection.
             user.ApplicationModules = new List<ApplicationModule>();
 
-            List<ModuleEnum> Modules = new List<ModuleEnum>();
+            List<ModuleEnum> selectedModules = new List<ModuleEnum>();
 
             foreach (UserAccessCreateDetailApplicationModuleVM modulesModel in model.UserAccessCreateDetailApplicationModuleVMs)
             {
                 if (modulesModel.IsSelected)
                 {
-                    Modules.Add(modulesModel.Module);
+                    selectedModules.Add(modulesModel.Module);
                 }
             }
 
             // The lookup runs only when something is selected; with no selection the user keeps
             // the empty list.
-            if (Modules.Count() > 0)
+            if (selectedModules.Count() > 0)
             {
                 // Uses the module rows already in the database, so only links are created. A
                 // selected module that has no row is silently left out.
-                user.ApplicationModules = db.ApplicationModules.Where(am => Modules.Contains(am.Module)).ToList();
+                user.ApplicationModules = db.ApplicationModules.Where(am => selectedModules.Contains(am.Module)).ToList();
             }
 
 
@@ -84,7 +84,7 @@ namespace ClassLibrary.Service.UserAccessModule
 
             // This projection is still part of the query, so sorting and paging below run in the
             // database.
-            var hasilData = data.Select(u => new UserAccessSearchDataVM
+            var results = data.Select(u => new UserAccessSearchDataVM
             {
                 UserId = u.UserId,
                 Email = u.Email,
@@ -106,28 +106,28 @@ namespace ClassLibrary.Service.UserAccessModule
             // unknown or empty ShortOrder falls back to sorting by name.
             if (model.ShortOrder == SortableColumn.NameAsc.ToString())
             {
-                hasilData = hasilData.OrderBy(r => r.Name);
+                results = results.OrderBy(r => r.Name);
             }
             else if (model.ShortOrder == SortableColumn.EmailAsc.ToString())
             {
-                hasilData = hasilData.OrderBy(r => r.Email);
+                results = results.OrderBy(r => r.Email);
             }
             else if (model.ShortOrder == SortableColumn.TittleAsc.ToString())
             {
-                hasilData = hasilData.OrderBy(r => r.Tittle);
+                results = results.OrderBy(r => r.Tittle);
             }
             else if (model.ShortOrder == SortableColumn.UnitDivisionDepartmentAsc.ToString())
             {
-                hasilData = hasilData.OrderBy(r => r.UnitDivisionDepartment);
+                results = results.OrderBy(r => r.UnitDivisionDepartment);
             }
             else
             {
-                hasilData = hasilData.OrderBy(r => r.Name);
+                results = results.OrderBy(r => r.Name);
             }
 
             // Only the requested page is loaded. For example, CurrentPage 3 with PageSize 10
             // returns rows 21 to 30.
-            model.Results = hasilData.ToPagedList(model.CurrentPage, model.PageSize);
+            model.Results = results.ToPagedList(model.CurrentPage, model.PageSize);
 
             return model;
         }
@@ -138,19 +138,19 @@ namespace ClassLibrary.Service.UserAccessModule
         /// </summary>
         public UserAccessDetailVM LoadDetailForm(int id)
         {
-            UserAccessEditVM editMode = this.LoadEditForm(id);
+            UserAccessEditVM editModel = this.LoadEditForm(id);
             UserAccessDetailVM model = new UserAccessDetailVM();
-            model.Email = editMode.Email;
-            model.IsActive = editMode.IsActive;
-            model.MobileNumber = editMode.MobileNumber;
-            model.Name = editMode.Name;
-            model.TelephoneExtentionNumber = editMode.TelephoneExtentionNumber;
-            model.Tittle = editMode.Tittle;
-            model.UnitDivisionDepartment = editMode.UnitDivisionDepartment;
-            model.UserId = editMode.UserId;
-            model.WhatsAppNumber = editMode.WhatsAppNumber;
+            model.Email = editModel.Email;
+            model.IsActive = editModel.IsActive;
+            model.MobileNumber = editModel.MobileNumber;
+            model.Name = editModel.Name;
+            model.TelephoneExtentionNumber = editModel.TelephoneExtentionNumber;
+            model.Tittle = editModel.Tittle;
+            model.UnitDivisionDepartment = editModel.UnitDivisionDepartment;
+            model.UserId = editModel.UserId;
+            model.WhatsAppNumber = editModel.WhatsAppNumber;
             model.UserAccessDetailDetailApplicationModuleVMs = new List<UserAccessDetailDetailApplicationModuleVM>();
-            editMode.UserAccessEditDetailApplicationModuleVMs.ForEach(m =>
+            editModel.UserAccessEditDetailApplicationModuleVMs.ForEach(m =>
             {
                 model.UserAccessDetailDetailApplicationModuleVMs.Add(new UserAccessDetailDetailApplicationModuleVM
                 {

@@ -89,12 +89,10 @@ namespace ClassLibrary.Service.UserAccessModule.Models
         public bool IsDeletable()
         {
             var user = db.Users.Where(u => u.UserId == UserId).FirstOrDefault();
-            // The variable names are crossed with the navigation they test, but both officer roles
-            // are checked and the result is the same.
-            var paymentCancellationsIsPaymentOfficer = db.PaymentCancellations.Where(p => p.PaymentCancellationOfficer.UserId == UserId).Any();
-            var paymentCancellationsIsPaymentCancellationOfficer = db.PaymentCancellations.Where(p => p.PaymentOfficer.UserId == UserId).Any();
+            var isCancellationOfficer = db.PaymentCancellations.Where(p => p.PaymentCancellationOfficer.UserId == UserId).Any();
+            var isPaymentOfficerOfCancellation = db.PaymentCancellations.Where(p => p.PaymentOfficer.UserId == UserId).Any();
 
-            if (user.Payments.Any() || paymentCancellationsIsPaymentOfficer || paymentCancellationsIsPaymentCancellationOfficer)
+            if (user.Payments.Any() || isCancellationOfficer || isPaymentOfficerOfCancellation)
             {
                 return false;
             }
