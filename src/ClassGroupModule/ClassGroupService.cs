@@ -38,7 +38,7 @@ namespace ClassLibrary.Service.ClassGroupModule
 
 
 			// Conversion
-			var query2 = query.Select(cg => new ClassGroupSearchDataVM
+			var data = query.Select(cg => new ClassGroupSearchDataVM
 			{
 				ClassGroupId = cg.ClassGroupId,
 				ClassGroupName = cg.ClassGroupName,
@@ -47,9 +47,9 @@ namespace ClassLibrary.Service.ClassGroupModule
 			});
 
 			//Order 
-			query2 = query2.OrderBy(r => r.ClassGroupName);
+			data = data.OrderBy(r => r.ClassGroupName);
 
-			model.Results = query2.ToPagedList(model.CurrentPage, model.PageSize);
+			model.Results = data.ToPagedList(model.CurrentPage, model.PageSize);
 
 			return model;
 		}
@@ -92,8 +92,8 @@ namespace ClassLibrary.Service.ClassGroupModule
 				ClassGroupName = model.ClassGroupName
 			};
 
-			// Attaches a stub with only id and name as modified, so other scalar columns are
-			// overwritten with defaults.
+			// Attaches a stub with only id and name as modified; ClassGroup has no other scalar
+			// columns, and its level and year are set below.
 			db.Entry(cg).State = System.Data.Entity.EntityState.Modified;
 			// The current references are loaded first so that assigning new ones below is tracked
 			// as a change on save.

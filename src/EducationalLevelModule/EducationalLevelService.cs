@@ -5,10 +5,7 @@ using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Service.EducationalLevelModule.Models;
 using PagedList;
 using ClassLibrary.Service.Models;
-using ClassLibrary.Entities.DataAccessLayer;
-using ClassLibrary.Service.EducationalLevelModule.Models;
 using ClassLibrary.Entities.Models;
-using PagedList;
 
 namespace ClassLibrary.Service.EducationalLevelModule
 {
@@ -137,7 +134,7 @@ namespace ClassLibrary.Service.EducationalLevelModule
                         ClassLevelOrder = item.ClassLevelOrder,
                         Name = item.Name,
                         Detail = item.Detail,
-                        IsRemoveable = item.ClassGroups.Any() ? false : true
+                        IsRemoveable = !item.ClassGroups.Any()
                     }
                 );
             }
@@ -195,9 +192,9 @@ namespace ClassLibrary.Service.EducationalLevelModule
                     foreach (var item in educationalLevel.ClassLevels)
                     {
                         // A stored class level is kept only if the form holds a row with the same
-                        // id and order. New rows were just added with id 0, so the match is
-                        // skipped for them.
-                        if (model.EducationalLevelEditFormDetailClassLevelVMs.Where(el => el.ClassLevelOrder == item.ClassLevelOrder && el.ClassLevelId == item.ClassLevelId).FirstOrDefault() == null)
+                        // id and order. New rows were just added with id 0 and match their own
+                        // posted row, so they are kept.
+                        if (model.EducationalLevelEditFormDetailClassLevelVMs.Where(row => row.ClassLevelOrder == item.ClassLevelOrder && row.ClassLevelId == item.ClassLevelId).FirstOrDefault() == null)
                         {
                             classLevelRemoves.Add(item);
                         }
@@ -219,7 +216,6 @@ namespace ClassLibrary.Service.EducationalLevelModule
                     db.Entry(educationalLevel).State = System.Data.Entity.EntityState.Modified;
                     db.SaveChanges();
                     transaction.Commit();
-                    return;
                 }
                 catch (Exception ex)
                 {

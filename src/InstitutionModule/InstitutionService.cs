@@ -37,25 +37,25 @@ namespace ClassLibrary.Service.InstitutionModule
             };
             // Reading InstitutionBranches depends on it being loaded, lazily or otherwise; both
             // active and inactive branches are listed.
-            foreach (InstitutionBranch d in i.InstitutionBranches)
+            foreach (InstitutionBranch branch in i.InstitutionBranches)
             {
                 // Assumes the form model creates this list itself; it is not created here.
                 model.InstitutionDetailFormDetailInstitutionBranchVMs
                     .Add(new InstitutionDetailFormDetailInstitutionBranchVM
                     {
-                        Address = d.Address,
-                        City = d.City,
-                        District = d.District,
-                        Email = d.Email,
-                        Fax = d.Fax,
-                        InstitutionBranchId = d.InstitutionBranchId,
-                        InstitutionBranchName = d.InstitutionBranchName,
-                        PostalCode = d.PostalCode,
-                        Province = d.Province,
-                        Region = d.Region,
-                        Telephone = d.Telephone,
-                        Website = d.Website,
-                        IsActive = d.IsActive
+                        Address = branch.Address,
+                        City = branch.City,
+                        District = branch.District,
+                        Email = branch.Email,
+                        Fax = branch.Fax,
+                        InstitutionBranchId = branch.InstitutionBranchId,
+                        InstitutionBranchName = branch.InstitutionBranchName,
+                        PostalCode = branch.PostalCode,
+                        Province = branch.Province,
+                        Region = branch.Region,
+                        Telephone = branch.Telephone,
+                        Website = branch.Website,
+                        IsActive = branch.IsActive
                     });
             }
             return model;

@@ -96,7 +96,7 @@ namespace ClassLibrary.Service.SchoolModule
         public SchoolEditFormVM LoadEditForm(int id)
         {
             var s = db.Schools.Where(x => x.SchoolId == id).FirstOrDefault();
-            SchoolEditFormVM model = new SchoolEditFormVM()
+            return new SchoolEditFormVM()
             {
                 SchoolId = s.SchoolId,
                 Address = s.Address,
@@ -114,8 +114,6 @@ namespace ClassLibrary.Service.SchoolModule
                 Telephone = s.Telephone,
                 Website = s.Website
             };
-
-            return model;
         }
 
         /// <summary>
@@ -161,7 +159,7 @@ namespace ClassLibrary.Service.SchoolModule
         public SchoolDetailFormVM LoadDetailForm(int id)
         {
             var s = db.Schools.Where(x => x.SchoolId == id).FirstOrDefault();
-            var model = new SchoolDetailFormVM()
+            return new SchoolDetailFormVM()
             {
                 SchoolId = s.SchoolId,
                 Address = s.Address,
@@ -179,8 +177,6 @@ namespace ClassLibrary.Service.SchoolModule
                 Telephone = s.Telephone,
                 Website = s.Website
             };
-
-            return model;
         }
 
         /// <summary>

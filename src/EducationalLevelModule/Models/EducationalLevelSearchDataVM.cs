@@ -5,7 +5,6 @@ using ClassLibrary.Entities.DataAccessLayer;
 using ClassLibrary.Entities.Models;
 using ClassLibrary.Service.Models;
 using System.ComponentModel.DataAnnotations;
-using System.Collections.Generic;
 
 namespace ClassLibrary.Service.EducationalLevelModule.Models
 {

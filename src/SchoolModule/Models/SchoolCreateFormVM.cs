@@ -100,7 +100,7 @@ namespace ClassLibrary.Service.SchoolModule.Models
         {
             var model = new List<SelectListItem>();
 
-            var institutionBranches = db.InstitutionBranches.Where(el => el.IsActive == true).ToList();
+            var institutionBranches = db.InstitutionBranches.Where(ib => ib.IsActive == true).ToList();
 
             foreach (var institutionBranch in institutionBranches)
             {
