@@ -198,7 +198,7 @@ namespace ClassLibrary.Service.ClassGroupStudentModule
         public EnrollmentStudentVM GetEnrollments(int StudentId, int EducationYearId=0)
         {
             EnrollmentStudentVM model = new EnrollmentStudentVM();
-            var enrollments = db.Enrollments.Where(s => s.Student.StudentId == StudentId);
+            var enrollments = db.Enrollments.Where(e => e.Student.StudentId == StudentId);
             // Zero or a negative year id means no year filter, and all of the student's
             // enrollments are returned.
             if(EducationYearId>0)
@@ -208,10 +208,10 @@ namespace ClassLibrary.Service.ClassGroupStudentModule
             // Sorting happens in memory after ToList, so the navigation properties are read per
             // row instead of being translated to SQL.
             model.Enrollments = enrollments.ToList()
-                .OrderBy(s => s.ClassGroup.EducationYear.EducationYearName)
-                .ThenBy(s => s.ClassGroup.ClassLevel.ClassLevelOrder)
-                .ThenBy(s => s.EffectiveYearFrom)
-                .ThenBy(s => s.EffectiveMonthFrom)
+                .OrderBy(e => e.ClassGroup.EducationYear.EducationYearName)
+                .ThenBy(e => e.ClassGroup.ClassLevel.ClassLevelOrder)
+                .ThenBy(e => e.EffectiveYearFrom)
+                .ThenBy(e => e.EffectiveMonthFrom)
                 .ToList();
             model.Student = db.Students.Where(s => s.StudentId == StudentId).FirstOrDefault();
             return model;
@@ -231,22 +231,22 @@ namespace ClassLibrary.Service.ClassGroupStudentModule
             };
             // Maps the enrollment's start and end month to MonthYear ids in the same education
             // year so the form can preselect them.
-            var monthYearsInFromClassGroup = model.EducationYear.MonthYears.Where(m =>
+            var monthYearFrom = model.EducationYear.MonthYears.Where(m =>
                 m.Month == enrollment.EffectiveMonthFrom &&
                 m.Year == enrollment.EffectiveYearFrom
             ).FirstOrDefault();
-            var monthYearsOutFromClassGroup = model.EducationYear.MonthYears.Where(m =>
+            var monthYearTo = model.EducationYear.MonthYears.Where(m =>
                 m.Month == enrollment.EffectiveMonthTo &&
                 m.Year == enrollment.EffectiveYearTo
             ).FirstOrDefault();
-            model.FromClassGroupMonthYearIdFromId = monthYearsInFromClassGroup.MonthYearId;
-            model.FromClassGroupMonthYearIdToId = monthYearsOutFromClassGroup.MonthYearId;
+            model.FromClassGroupMonthYearIdFromId = monthYearFrom.MonthYearId;
+            model.FromClassGroupMonthYearIdToId = monthYearTo.MonthYearId;
             return model;
         }
         public string ChangeClass(ChangeClassFormVM model)
         {
             var student = db.Students.Where(s => s.StudentId == model.StudentId).FirstOrDefault();
-            var enroll = db.Enrollments.Where(cg => cg.EnrollmentId == model.EnrollmentId).FirstOrDefault();
+            var enroll = db.Enrollments.Where(e => e.EnrollmentId == model.EnrollmentId).FirstOrDefault();
             var toClassGroup = db.ClassGroups.Where(cg => cg.ClassGroupId == model.ToClassGroupId).FirstOrDefault();
             // Refuses a move into a class the student is already enrolled in; the source
             // enrollment is then left unchanged.

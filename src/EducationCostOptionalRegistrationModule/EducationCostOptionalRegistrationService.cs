@@ -31,7 +31,7 @@ namespace ClassLibrary.Service.EducationCostOptionalRegistrationModule
             }
 
             // Projection stays an IQueryable, so ordering and paging below run in the database.
-            var serchDataResult = query.Select(ec => new EducationCostOptionalRegistrationSearchDataVM
+            var searchDataResult = query.Select(ec => new EducationCostOptionalRegistrationSearchDataVM
             {
                 ClassLevel = ec.ClassLevel,
                 Cost = ec.Cost,
@@ -46,11 +46,11 @@ namespace ClassLibrary.Service.EducationCostOptionalRegistrationModule
 
             // Paging an IQueryable needs a stable order; CostName ties can shift rows between
             // pages.
-            serchDataResult = serchDataResult.OrderBy(r => r.CostName);
+            searchDataResult = searchDataResult.OrderBy(r => r.CostName);
 
             // ToPagedList runs a count and a page query; CurrentPage is 1-based, e.g. page 2 of
             // size 10 skips 10 rows.
-            model.Results = serchDataResult.ToPagedList(model.CurrentPage, model.PageSize);
+            model.Results = searchDataResult.ToPagedList(model.CurrentPage, model.PageSize);
 
             return model;
 
@@ -96,7 +96,7 @@ namespace ClassLibrary.Service.EducationCostOptionalRegistrationModule
 
             // Materialised here because status is computed in memory; every later filter, sort and
             // page runs over all matching students, each row issuing its own queries.
-            IQueryable<EducationCostOptionalSearchStudentDataVM> serchDataResult = query.Select(s => new EducationCostOptionalSearchStudentDataVM
+            IQueryable<EducationCostOptionalSearchStudentDataVM> searchDataResult = query.Select(s => new EducationCostOptionalSearchStudentDataVM
             {
                 StudentId = s.StudentId,
                 EducationCostId = educationCost.EducationCostId
@@ -108,11 +108,11 @@ namespace ClassLibrary.Service.EducationCostOptionalRegistrationModule
             {
                 if(model.EducationCostOptionalStatus == EducationCostOptionalStatusEnum.NotRegistered)
                 {
-                    serchDataResult = serchDataResult.Where(r => r.EducationCostOptionalStatus == EducationCostOptionalStatusEnum.NotRegistered);
+                    searchDataResult = searchDataResult.Where(r => r.EducationCostOptionalStatus == EducationCostOptionalStatusEnum.NotRegistered);
                 }
                 else
                 {
-                    serchDataResult = serchDataResult.Where(r => r.EducationCostOptionalStatus == EducationCostOptionalStatusEnum.Registered);
+                    searchDataResult = searchDataResult.Where(r => r.EducationCostOptionalStatus == EducationCostOptionalStatusEnum.Registered);
 
                 }
 
@@ -120,9 +120,9 @@ namespace ClassLibrary.Service.EducationCostOptionalRegistrationModule
 
             // Each comparison loads the student from the database, so sorting costs queries per
             // row.
-            serchDataResult = serchDataResult.OrderBy(r => r.Student.Name);
+            searchDataResult = searchDataResult.OrderBy(r => r.Student.Name);
 
-            model.Results = serchDataResult.ToPagedList(model.CurrentPage, model.PageSize);
+            model.Results = searchDataResult.ToPagedList(model.CurrentPage, model.PageSize);
 
             return model;
         }

@@ -44,7 +44,7 @@ namespace ClassLibrary.Service.EducationYearModule
                 {
                     ClassLevelOrder = cl.ClassLevelOrder,
                     Name = cl.Name,
-                    ClassGroups = db.ClassGroups.Where(z => z.ClassLevel.ClassLevelId == cl.ClassLevelId && z.EducationYear.EducationYearId == e.EducationYearId).Select(cg => new EducationYearSearchDataDetailClassLevelDetailClassGroupVM
+                    ClassGroups = db.ClassGroups.Where(cg => cg.ClassLevel.ClassLevelId == cl.ClassLevelId && cg.EducationYear.EducationYearId == e.EducationYearId).Select(cg => new EducationYearSearchDataDetailClassLevelDetailClassGroupVM
                     {
                         ClassGroupName = cg.ClassGroupName
                     }).ToList()
@@ -102,12 +102,11 @@ namespace ClassLibrary.Service.EducationYearModule
             educationyear.ClassGroups = new List<ClassGroup>();
             foreach (var item in model.EducationYearCreateFromClassLevelCountVMs)
             {
-                foreach (var z in item.EducationYearCreateFromClassLevelDetailVMs)
+                foreach (var detail in item.EducationYearCreateFromClassLevelDetailVMs)
                 {
-                    ICollection<ClassGroup> tempClassGroup = educationyear.ClassGroups;
-                    tempClassGroup.Add(new ClassGroup
+                    educationyear.ClassGroups.Add(new ClassGroup
                     {
-                        ClassGroupName = z.ClassGroupName,
+                        ClassGroupName = detail.ClassGroupName,
                         ClassLevel = db.ClassLevels.Where(cl => cl.ClassLevelId == item.ClassLevelId).FirstOrDefault()
                     }); 
                 }

@@ -28,7 +28,7 @@ namespace ClassLibrary.Service.ClassGroupStudentModule.Models
 		{
 			get
 			{
-				return db.Students.Where(ey => ey.StudentId == StudentId).FirstOrDefault();
+				return db.Students.Where(s => s.StudentId == StudentId).FirstOrDefault();
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace ClassLibrary.Service.ClassGroupStudentModule.Models
 		{
 			get
 			{
-				return db.ClassLevels.Where(ey => ey.ClassLevelId == ClassLevelId).FirstOrDefault();
+				return db.ClassLevels.Where(cl => cl.ClassLevelId == ClassLevelId).FirstOrDefault();
 			}
 		}
 

@@ -10,7 +10,8 @@ using PagedList;
 namespace ClassLibrary.Service.ClassGroupStudentModule.Models
 {
 	/// <summary>
-	/// Search form for students inside one class, identified by ClassGroupId.
+	/// Student search for managing one class, identified by ClassGroupId; the search itself
+	/// runs over all students, so that students can be found to add.
 	/// </summary>
 	public class ClassGroupStudentManageStudentSearchFormVM : SearchFormVM
 	{
@@ -52,7 +53,7 @@ namespace ClassLibrary.Service.ClassGroupStudentModule.Models
 			get
 			{
 				// Loads every enrollment of the class on each read of this property.
-				return db.Enrollments.Where(s => s.ClassGroup.ClassGroupId == this.ClassGroupId).ToList();
+				return db.Enrollments.Where(e => e.ClassGroup.ClassGroupId == this.ClassGroupId).ToList();
 			}
 		}
 

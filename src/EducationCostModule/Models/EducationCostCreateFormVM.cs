@@ -58,33 +58,34 @@ namespace ClassLibrary.Service.EducationCostModule.Models
 
         public List<SelectListItem> ClassLevels()
         {
-            var ClassList = new List<SelectListItem>();
+            var classLevelItems = new List<SelectListItem>();
             // Cross join filtered to the chosen year: keeps levels that have at least one class
             // group in that year. With EducationYearId 0 no year matches and the list is empty.
-            var ClassLevels = from a in db.ClassLevels
+            var classLevels = from a in db.ClassLevels
                               join b in db.EducationYears on true equals true
                               where b.EducationYearId == EducationYearId &&
                                 (from cg in b.ClassGroups where cg.ClassLevel.ClassLevelId == a.ClassLevelId select cg).Any() == true
                               select a;
-            foreach (var Class in ClassLevels.OrderBy(z => z.Name).ToList())
+            foreach (var classLevel in classLevels.OrderBy(cl => cl.Name).ToList())
             {
-                ClassList.Add(new SelectListItem { Text = Class.Name, Value = Class.ClassLevelId.ToString() });
+                classLevelItems.Add(new SelectListItem { Text = classLevel.Name, Value = classLevel.ClassLevelId.ToString() });
             }
-            return ClassList;
+            return classLevelItems;
         }
 
         public List<SelectListItem> EducationYears()
         {
-            var EducationYear = new List<SelectListItem>();
+            var educationYearItems = new List<SelectListItem>();
 
-            foreach (var EY in db.EducationYears.ToList())
+            foreach (var educationYear in db.EducationYears.ToList())
             {
-                EducationYear.Add(new SelectListItem { Text = EY.EducationYearName, Value = EY.EducationYearId.ToString() });
+                educationYearItems.Add(new SelectListItem { Text = educationYear.EducationYearName, Value = educationYear.EducationYearId.ToString() });
             }
-            return EducationYear;
+            return educationYearItems;
         }
         /// <summary>
-        /// Runs only once a year is chosen. If the year has no class levels, the error goes on
+        /// Reports a cost that is not a number; the class-level checks run only once a year is
+        /// chosen. If the year has no class levels, the error goes on
         /// EducationYearId; otherwise a missing ClassLevelId (0) is required, since that property
         /// carries no Required attribute.
         /// </summary>

@@ -91,7 +91,7 @@ namespace ClassLibrary.Service.EducationCostModule.Models
         {
             get
             {
-                return db.ClassLevels.Where(ey => ey.ClassLevelId == ClassLevelId).FirstOrDefault();
+                return db.ClassLevels.Where(cl => cl.ClassLevelId == ClassLevelId).FirstOrDefault();
             }
         }
 
@@ -123,7 +123,7 @@ namespace ClassLibrary.Service.EducationCostModule.Models
                                                      where
                                                      b.EducationYearId == this.EducationYearId
                                                      && b.ClassGroups.Where(cg=>cg.ClassLevel.ClassLevelId == a.ClassLevelId).Any()  == true
-                                                     select a).OrderBy(z=>z.Name).ToList();
+                                                     select a).OrderBy(cl=>cl.Name).ToList();
             foreach(ClassLevel classLevel in generatedClassLevels)
             {
                 listClassLevel.Add(new SelectListItem() { Text = classLevel.Name, Value = classLevel.ClassLevelId.ToString() });

@@ -30,7 +30,7 @@ namespace ClassLibrary.Service.EducationCostOptionalRegistrationModule.Models
         {
             get
             {
-                return db.EducationCosts.Where(s => s.EducationCostId == EducationCostId).FirstOrDefault();
+                return db.EducationCosts.Where(ec => ec.EducationCostId == EducationCostId).FirstOrDefault();
             }
         }
 

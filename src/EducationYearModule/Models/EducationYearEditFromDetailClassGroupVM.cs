@@ -14,8 +14,7 @@ namespace ClassLibrary.Service.EducationYearModule.Models
         public string ClassLevelName { get; set; }
 
         /// <summary>
-        /// Identifies the existing class being edited; Required keeps an edit from posting without
-        /// it.
+        /// Identifies the existing class being edited.
         /// </summary>
         [Required]
         [Display(Name = "Id Rombongan Belajar (Kelas)")]

@@ -45,9 +45,9 @@ namespace ClassLibrary.Service.EducationYearModule.Models
         [Display(Name = "Tahun Ajaran")]
         public String EducationYearName
         {
-            // Built from the four range fields, for example months shown as July and June with
-            // years 2020 and 2021 give "July 2020 - June 2021", with the month text coming from
-            // each enum's display name.
+            // Built from the four range fields, for example months Juli and Juni with years 2020
+            // and 2021 give "Juli 2020 - Juni 2021", with the month text coming from each enum's
+            // display name.
             get
             {
                 return EnumHelper<MonthEnum>.GetDisplayValue(this.MonthFrom) +
