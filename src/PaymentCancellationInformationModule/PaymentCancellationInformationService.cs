@@ -16,7 +16,7 @@ namespace ClassLibrary.Service.PaymentCancellationInformationModule
         /// </summary>
         public PaymentCancellationInformationSearchFormVM GetPaymentCancellation(PaymentCancellationInformationSearchFormVM model)
         {
-            var PaymentCancellations = db.PaymentCancellations.AsQueryable();
+            var paymentCancellations = db.PaymentCancellations.AsQueryable();
 
             if (model.PaymentDate != null)
             {
@@ -27,7 +27,7 @@ namespace ClassLibrary.Service.PaymentCancellationInformationModule
                 var dtPaymentFrom = new DateTime(paymentDate.Year, paymentDate.Month, paymentDate.Day, 0, 0, 0);
                 var dtPaymentTo = dtPaymentFrom.AddDays(1);
 
-                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentDate < dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
+                paymentCancellations = paymentCancellations.Where(p => p.PaymentDate < dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
             }
 
             if (model.PaymentCancellationDate != null)
@@ -36,64 +36,64 @@ namespace ClassLibrary.Service.PaymentCancellationInformationModule
 
                 // Same whole-day window as the payment date, applied to the cancellation
                 // timestamp.
-                var dtPaymentFrom = new DateTime(paymentCancellationDate.Year, paymentCancellationDate.Month, paymentCancellationDate.Day, 0, 0, 0);
-                var dtPaymentTo = dtPaymentFrom.AddDays(1);
+                var dtCancellationFrom = new DateTime(paymentCancellationDate.Year, paymentCancellationDate.Month, paymentCancellationDate.Day, 0, 0, 0);
+                var dtCancellationTo = dtCancellationFrom.AddDays(1);
 
-                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentCancellationDate < dtPaymentTo && p.PaymentCancellationDate >= dtPaymentFrom);
+                paymentCancellations = paymentCancellations.Where(p => p.PaymentCancellationDate < dtCancellationTo && p.PaymentCancellationDate >= dtCancellationFrom);
             }
 
             if (!string.IsNullOrEmpty(model.IdentificationNumber))
             {
                 // Both sides are lower-cased so NIS matching ignores case; the match is exact, not
                 // partial.
-                PaymentCancellations = PaymentCancellations.Where(p => p.Student.IdentificationNumber.ToLower() == model.IdentificationNumber.ToLower());
+                paymentCancellations = paymentCancellations.Where(p => p.Student.IdentificationNumber.ToLower() == model.IdentificationNumber.ToLower());
             }
 
             if (!string.IsNullOrEmpty(model.NationalIdentificationNumber))
             {
-                PaymentCancellations = PaymentCancellations.Where(p => p.Student.NationalIdentificationNumber.ToLower() == model.NationalIdentificationNumber.ToLower());
+                paymentCancellations = paymentCancellations.Where(p => p.Student.NationalIdentificationNumber.ToLower() == model.NationalIdentificationNumber.ToLower());
             }
 
             if (!string.IsNullOrEmpty(model.StudentName))
             {
                 // Contains gives a partial match on the name, unlike the exact NIS and NISN
                 // filters.
-                PaymentCancellations = PaymentCancellations.Where(p => p.Student.Name.Contains(model.StudentName));
+                paymentCancellations = paymentCancellations.Where(p => p.Student.Name.Contains(model.StudentName));
             }
 
             if (!string.IsNullOrEmpty(model.PaymentOfficerName))
             {
-                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentOfficer.Name.Contains(model.PaymentOfficerName));
+                paymentCancellations = paymentCancellations.Where(p => p.PaymentOfficer.Name.Contains(model.PaymentOfficerName));
             }
 
             if (!string.IsNullOrEmpty(model.PaymentCancellationOfficerName))
             {
-                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentCancellationOfficer.Name.Contains(model.PaymentCancellationOfficerName));
+                paymentCancellations = paymentCancellations.Where(p => p.PaymentCancellationOfficer.Name.Contains(model.PaymentCancellationOfficerName));
             }
 
             if (model.ReceiptNumber != null)
             {
                 // The receipt number is compared against PaymentId; the null check above makes the
                 // ?? 0 fallback unreachable.
-                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentId == (model.ReceiptNumber ?? 0));
+                paymentCancellations = paymentCancellations.Where(p => p.PaymentId == (model.ReceiptNumber ?? 0));
             }
 
             if (!string.IsNullOrEmpty(model.EducationCostName))
             {
                 // Keeps a cancellation if any one of its detail lines has a matching fee name.
-                PaymentCancellations = PaymentCancellations.Where(p => p.PaymentCancellationDetails.Where(pd => pd.EducationCostName.Contains(model.EducationCostName)).Any());
+                paymentCancellations = paymentCancellations.Where(p => p.PaymentCancellationDetails.Where(pd => pd.EducationCostName.Contains(model.EducationCostName)).Any());
             }
 
             // Only the ids are fetched here. Sorting runs in memory after ToList, and each
             // comparison loads the entity through the view model's own context, so a large result
             // costs one query per access.
-            var PaymentCancellationsList = PaymentCancellations.Select(p => new PaymentCancellationInformationSearchDataVM
+            var results = paymentCancellations.Select(p => new PaymentCancellationInformationSearchDataVM
             {
                 PaymentCancellationId = p.PaymentCancellationId,
             }).ToList().OrderByDescending(p => p.PaymentCancellation.PaymentDate).ThenBy(p => p.PaymentCancellation.Student.Name).AsQueryable();
 
             // Every filtered row is sorted before the page is cut.
-            model.Results = PaymentCancellationsList.ToPagedList(model.CurrentPage, model.PageSize);
+            model.Results = results.ToPagedList(model.CurrentPage, model.PageSize);
 
             return model;
         }

@@ -25,8 +25,8 @@ namespace ClassLibrary.Service.PaymentInformationModule
             {
                 var selectedPaymentDate = model.PaymentDate.Value;
                 var dtPaymentFrom = new DateTime(selectedPaymentDate.Year, selectedPaymentDate.Month, selectedPaymentDate.Day, 0, 0, 0);
-                // The day's range ends before midnight of the next day, so the whole last second
-                // of the day is in it.
+                // The day's range runs up to midnight of the next day, so every time of the
+                // chosen day is in it.
                 var dtPaymentTo = dtPaymentFrom.AddDays(1);
                 qry = qry.Where(p => p.PaymentDate < dtPaymentTo && p.PaymentDate >= dtPaymentFrom);
             }

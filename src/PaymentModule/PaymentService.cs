@@ -68,7 +68,7 @@ namespace ClassLibrary.Service.PaymentModule
             // ToList pulls the costs into memory before Select, because BillDataVM reads the
             // database through its own properties and those reads cannot run inside the SQL query.
             // A cost is billed only when an enrolment is in its education year and at its class level.
-            List<BillDataVM> billDataVm = db.EducationCosts.Where(ec => classLevelIds.Contains(ec.ClassLevel.ClassLevelId) && ec.IsActive == true).ToList()
+            return db.EducationCosts.Where(ec => classLevelIds.Contains(ec.ClassLevel.ClassLevelId) && ec.IsActive == true).ToList()
                 .Where(ec => enrollments.Any(e => e.ClassGroup.EducationYear.EducationYearId == ec.EducationYear.EducationYearId && e.ClassGroup.ClassLevel.ClassLevelId == ec.ClassLevel.ClassLevelId))
                 .Select(ec => new BillDataVM
                 {
@@ -80,8 +80,6 @@ namespace ClassLibrary.Service.PaymentModule
                 }).Where(z => z.BillAmount > 0 && z.IsBilled == true).ToList()
                 .OrderBy(x => x.EducationYear.YearFrom).ThenBy(x => x.EducationYear.MonthFrom).ThenBy(x => x.EducationCost.ClassLevel.ClassLevelOrder).ThenBy(x => x.EducationCost.DueDate).ThenBy(x => x.EducationCost.CostName)
                 .ToList();
-
-            return billDataVm;
         }
 
         public BillPaymentFormVM LoadBillFrom(BillPaymentFormVM model)
@@ -156,14 +154,14 @@ namespace ClassLibrary.Service.PaymentModule
 
             // The sort puts CostName before DueDate, unlike GetBillData, so the detail view can
             // list lines in a different order from the bill form.
-            List<PaymentDetail> paymenDetails = payment.PaymentDetails.OrderBy(x => x.EducationCost.EducationYear.YearFrom)
+            List<PaymentDetail> paymentDetails = payment.PaymentDetails.OrderBy(x => x.EducationCost.EducationYear.YearFrom)
                 .ThenBy(x => x.EducationCost.EducationYear.MonthFrom)
                 .ThenBy(x => x.EducationCost.ClassLevel.ClassLevelOrder)
                 .ThenBy(x => x.EducationCost.CostName)
                 .ThenBy(x => x.EducationCost.DueDate)
                 .ToList();
 
-            model.PaymentDetailVMs = paymenDetails.Select(a => new PaymentDetailVM
+            model.PaymentDetailVMs = paymentDetails.Select(a => new PaymentDetailVM
             {
                 BillAmount = a.BillAmount,
                 CostAmount = a.CostAmount,

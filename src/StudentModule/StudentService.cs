@@ -142,7 +142,7 @@ namespace ClassLibrary.Service.StudentModule
         {
             // If no row has this id, student is null and the mapping below throws.
             var student = db.Students.Where(s => s.StudentId == StudentId).FirstOrDefault();
-            var studentEdit = new StudentEditFormVM()
+            return new StudentEditFormVM()
             {
                 StudentId = student.StudentId,
                 Address = student.Address,
@@ -161,9 +161,6 @@ namespace ClassLibrary.Service.StudentModule
                 Region = student.Region
 
             };
-
-            return studentEdit;
-
         }
 
         public int EditSave(StudentEditFormVM model)
@@ -199,7 +196,7 @@ namespace ClassLibrary.Service.StudentModule
         {
             // If no row has this id, student is null and the mapping below throws.
             var student = db.Students.Where(s => s.StudentId == StudentId).FirstOrDefault();
-            var studentDetail = new StudentDetailFormVM()
+            return new StudentDetailFormVM()
             {
                 StudentId = student.StudentId,
                 Address = student.Address,
@@ -217,9 +214,6 @@ namespace ClassLibrary.Service.StudentModule
                 Province = student.Province,
                 Region = student.Region
             };
-
-            return studentDetail;
-
         }
 
         /// <summary>
@@ -263,7 +257,6 @@ namespace ClassLibrary.Service.StudentModule
         {
             using (ExcelPackage p = new ExcelPackage())
             {
-                var studentCreate = new StudentCreateFormVM();
                 //Untuk mendapatkan colum yang sesuai dengan display property nama
 
                 var workSheet = p.Workbook.Worksheets.Add("Siswa");
@@ -271,21 +264,21 @@ namespace ClassLibrary.Service.StudentModule
                 // import parses from the cell's displayed Text.
                 workSheet.Column(7).Style.Numberformat.Format = "yyyy-mm-dd";
 
-                workSheet.Cells["A1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "Name");
-                workSheet.Cells["B1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "IdentificationNumber");
-                workSheet.Cells["C1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "NationalIdentificationNumber");
+                workSheet.Cells["A1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "Name");
+                workSheet.Cells["B1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "IdentificationNumber");
+                workSheet.Cells["C1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "NationalIdentificationNumber");
                 // The " (L/P)" suffix is part of the header text that uploads must match exactly.
-                workSheet.Cells["D1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "Gender") + " (L/P)";
-                workSheet.Cells["E1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "BiologicalMotherName");
-                workSheet.Cells["F1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "PlaceOfBirth");
+                workSheet.Cells["D1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "Gender") + " (L/P)";
+                workSheet.Cells["E1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "BiologicalMotherName");
+                workSheet.Cells["F1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "PlaceOfBirth");
                 // The format hint is part of the header text that uploads must match.
-                workSheet.Cells["G1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "BirthDate") + " (yyyy-mm-dd)";
-                workSheet.Cells["H1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "Address");
-                workSheet.Cells["I1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "PostalCode");
-                workSheet.Cells["J1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "Province");
-                workSheet.Cells["K1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "City");
-                workSheet.Cells["L1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "District");
-                workSheet.Cells["M1"].Value = GeneralHelper.DisplayName(studentCreate.GetType(), "Region");
+                workSheet.Cells["G1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "BirthDate") + " (yyyy-mm-dd)";
+                workSheet.Cells["H1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "Address");
+                workSheet.Cells["I1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "PostalCode");
+                workSheet.Cells["J1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "Province");
+                workSheet.Cells["K1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "City");
+                workSheet.Cells["L1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "District");
+                workSheet.Cells["M1"].Value = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), "Region");
                 
                 // Covers columns 1 to 14, one past the 13 header columns.
                 for(int i = 1; i < 15; i++)
@@ -338,8 +331,6 @@ namespace ClassLibrary.Service.StudentModule
         /// </summary>
         public MemoryStream ImportStudentSave(StudentImportFormVM model)
         {
-            var studentCreate = new StudentCreateFormVM();
-            var headerColumn = new[] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M" };
 
             using (ExcelPackage pUpload = new ExcelPackage(model.FileUpload.InputStream))
             {
@@ -402,7 +393,7 @@ namespace ClassLibrary.Service.StudentModule
                             }
                             catch (Exception ex)
                             {
-                                throw new Exception("Format tanggal lahir salah", ex); ;
+                                throw new Exception("Format tanggal lahir salah", ex);
                             }
 
                             StudentCreateFormVM input = new StudentCreateFormVM()
@@ -433,26 +424,26 @@ namespace ClassLibrary.Service.StudentModule
                                 // sudah ada". Several errors are joined with new lines.
                                 foreach (var result in validationResults)
                                 {
-                                    string columName = "";
+                                    string columnName = "";
                                     foreach (string member in result.MemberNames)
                                     {
-                                        if (columName == "")
+                                        if (columnName == "")
                                         {
-                                            columName = GeneralHelper.DisplayName(studentCreate.GetType(), member);
+                                            columnName = GeneralHelper.DisplayName(typeof(StudentCreateFormVM), member);
                                         }
                                         else
                                         {
-                                            columName = columName + ", " + GeneralHelper.DisplayName(studentCreate.GetType(), member);
+                                            columnName = columnName + ", " + GeneralHelper.DisplayName(typeof(StudentCreateFormVM), member);
                                         }
                                     }
 
 
                                     if(message == "") {
-                                        message = columName + " " + result.ErrorMessage;
+                                        message = columnName + " " + result.ErrorMessage;
                                     }
                                     else
                                     {
-                                        message = message + Environment.NewLine + columName + " " + result.ErrorMessage;
+                                        message = message + Environment.NewLine + columnName + " " + result.ErrorMessage;
                                     }
 
                                     

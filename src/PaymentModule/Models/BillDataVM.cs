@@ -35,7 +35,7 @@ namespace ClassLibrary.Service.PaymentModule.Models
         {
             get
             {
-                return db.EducationCosts.Where(ey => ey.EducationCostId == this.EducationCostId).FirstOrDefault();
+                return db.EducationCosts.Where(ec => ec.EducationCostId == this.EducationCostId).FirstOrDefault();
             }
         }
 
@@ -46,7 +46,7 @@ namespace ClassLibrary.Service.PaymentModule.Models
         {
             get
             {
-                return db.Students.Where(ey => ey.StudentId == this.StudentId).FirstOrDefault();
+                return db.Students.Where(s => s.StudentId == this.StudentId).FirstOrDefault();
             }
         }
 

@@ -29,7 +29,7 @@ namespace ClassLibrary.Service.PaymentModule.Models
         {
             get
             {
-                return db.Students.Where(ey => ey.StudentId == this.StudentId).FirstOrDefault();
+                return db.Students.Where(s => s.StudentId == this.StudentId).FirstOrDefault();
             }
         }
 

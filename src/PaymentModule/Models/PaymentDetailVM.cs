@@ -23,12 +23,12 @@ namespace ClassLibrary.Service.PaymentModule.Models
         public virtual EducationYear EducationYear { get { return db.EducationYears.Where(ey => ey.EducationYearId == EducationYearId).FirstOrDefault(); } }
         public int EducationCostId { get; set; }
         [Display(Name = "Biaya Pendidikan")]
-        public virtual EducationCost EducationCost { get { return db.EducationCosts.Where(ey => ey.EducationCostId == EducationCostId).FirstOrDefault(); } }
+        public virtual EducationCost EducationCost { get { return db.EducationCosts.Where(ec => ec.EducationCostId == EducationCostId).FirstOrDefault(); } }
         public int StudentId { get; set; }
         [Display(Name = "Siswa")]
-        public virtual Student Student { get { return (from ey in db.Students
-                                                       where ey.StudentId == StudentId
-                                                       select ey).FirstOrDefault(); } }
+        public virtual Student Student { get { return (from s in db.Students
+                                                       where s.StudentId == StudentId
+                                                       select s).FirstOrDefault(); } }
         [Display(Name = "Jumlah Biaya")]
         [DataType(DataType.Currency)]
         public decimal CostAmount { get; set; }

@@ -25,7 +25,7 @@ namespace ClassLibrary.Service.PaymentModule.Models
         /// <summary>
         /// Queried again on every read; null when StudentId matches no student.
         /// </summary>
-        public Student Student { get { return db.Students.Where(ey => ey.StudentId == StudentId).FirstOrDefault(); } }
+        public Student Student { get { return db.Students.Where(s => s.StudentId == StudentId).FirstOrDefault(); } }
         [Display(Name = "Total Pembayaran")]
         [DataType(DataType.Currency)]
         public decimal PaymentAmmountSum { get; set; }
