@@ -11,8 +11,9 @@ namespace ClassLibrary.Service.OverdueBillReportModule
 
         /// <summary>
         /// Builds a workbook of five sheets: the overall total, then totals per grade level, per
-        /// class, per fee and per student, in that order. The true passed to LoadReport is kept as
-        /// is. The returned stream's position is 0, so it can be sent without rewinding.
+        /// class, per fee and per student, in that order. It passes true to LoadReport, so every row
+        /// goes on one page. The returned stream's position is 0, so it can be sent without
+        /// rewinding.
         /// </summary>
         public MemoryStream DownlodReport(int? EducationYearId)
         {

@@ -24,29 +24,20 @@ namespace ClassLibrary.Service.PaymentReportModule
 
 
             EducationYear educationYear = db.EducationYears.Where(ey => ey.EducationYearId == model.EducationYearId).FirstOrDefault();
-            List<EducationYear> educationYears = db.EducationYears.Where(ey => ey.EducationYearId == model.EducationYearId).ToList();
             List<MonthYear> monthYears = educationYear.MonthYears;
-
-            // A student counts here if any of their enrollments belongs to a class group of the
-            // selected year.
-            List<Student> students = db.Students.Where(s => s.Enrolments.Where(e => e.ClassGroup.EducationYear.EducationYearId == model.EducationYearId).Any()).ToList();
 
             List<Enrollment> enrollments = db.Enrollments.Where(e => e.ClassGroup.EducationYear.EducationYearId == model.EducationYearId).ToList();
 
             // Distinct relies on the entity instances being shared within this context, so each
             // level appears once even when many enrollments reference it.
             List<ClassLevel> classLevels = enrollments
-                .Select(e =>
-                {
-                    return e.ClassGroup.ClassLevel;
-                }).Distinct().ToList();
+                .Select(e => e.ClassGroup.ClassLevel).Distinct().ToList();
 
             ICollection<ClassGroup> classGroups = educationYear.ClassGroups;
 
             // Only enrollments whose effective end month and year equal the education year's end
             // are counted, so a student who left mid-year is excluded from the per-group counts.
-            // Grouping happens in the database; the end-date filter runs in memory after the first
-            // ToList.
+            // Grouping and the end-date filter both run in memory on the enrollments loaded above.
             var classGroupStudentCounts = enrollments.Where(e => e.Student.IsActive)
                 .GroupBy(x => new
                 {
@@ -75,9 +66,9 @@ namespace ClassLibrary.Service.PaymentReportModule
                             .ToList();
 
 
-            // Sum of cost times student count over both cost kinds; this figure is the denominator
-            // every chart receives as TotalBill.
-            decimal totalBill = educationCostStudentCounts.Select(ec => ec.EducationCost.Cost * ec.StudentCount).Sum();
+            // Sum of cost times student count over both cost kinds; the pie and bar charts receive
+            // this figure as TotalBill.
+            decimal totalBill = educationCostStudentCounts.Select(ecs => ecs.EducationCost.Cost * ecs.StudentCount).Sum();
 
             decimal totalPayment = paymentDetails.Select(pd => pd.PaymentAmount).Sum();
 
@@ -155,7 +146,7 @@ namespace ClassLibrary.Service.PaymentReportModule
                 ClassLevelName = "\"" + cl.Name + "\"",
                 Bill = educationCostStudentCounts
                         .Where(ecs => ecs.EducationCost.ClassLevel.ClassLevelId == cl.ClassLevelId)
-                        .Select(ec => ec.EducationCost.Cost * ec.StudentCount)
+                        .Select(ecs => ecs.EducationCost.Cost * ecs.StudentCount)
                         .Sum(),
                 Payment = paymentDetails
                         .Where(pd => pd.EducationCost.ClassLevel.ClassLevelId == cl.ClassLevelId)
@@ -179,8 +170,7 @@ namespace ClassLibrary.Service.PaymentReportModule
                         (cgs, ec) => new { cgs, ec }
                         )
                         .Where(a => a.cgs.ClassGroup.ClassGroupId == cg.ClassGroupId)
-                        .Select(a => new { Bill = (decimal)a.cgs.StudentCount * a.ec.Cost })
-                        .Sum(x => x.Bill)
+                        .Sum(a => a.cgs.StudentCount * a.ec.Cost)
                         +
                         educationCosts
                         .Where(ec => ec.CostType == CostTypeEnum.OptionalCost)
@@ -200,10 +190,10 @@ namespace ClassLibrary.Service.PaymentReportModule
             {
                 EducationCost = ec,
                 EducationCostName = "\"" + ec.CostName + "\"",
-                Bill = ec.CostType == CostTypeEnum.PerClassLevel ? classGroupStudentCounts.Where(cgs => cgs.ClassLevel.ClassLevelId == ec.ClassLevel.ClassLevelId).Select(cgs => new { StudentCount = cgs.StudentCount }).Sum(x => x.StudentCount) * ec.Cost : ec.Cost * ec.OptionalEducationCostChoosers.Where(s => s.IsActive).Count(),
+                Bill = ec.CostType == CostTypeEnum.PerClassLevel ? classGroupStudentCounts.Where(cgs => cgs.ClassLevel.ClassLevelId == ec.ClassLevel.ClassLevelId).Sum(cgs => cgs.StudentCount) * ec.Cost : ec.Cost * ec.OptionalEducationCostChoosers.Where(s => s.IsActive).Count(),
                 Payment = paymentDetails.Where(pd => pd.EducationCost.EducationCostId == ec.EducationCostId).Select(pd => pd.PaymentAmount).Sum(),
                 TotalBill = totalBill
-            }).ToList().OrderBy(ec => ec.EducationCost.ClassLevel.ClassLevelOrder).ThenBy(cg => cg.EducationCost.CostName).ToList();
+            }).ToList().OrderBy(ec => ec.EducationCost.ClassLevel.ClassLevelOrder).ThenBy(ec => ec.EducationCost.CostName).ToList();
 
             model.barChartDataPayamnetPerEducationCosts = barChartDataPayamnetPerEducationCosts;
 

@@ -42,7 +42,7 @@ namespace ClassLibrary.Service.BillAndPaymentInformationModule.Models
             get
             {
                 return db.EducationCosts
-                    .Where(ey => ey.EducationCostId == EducationCostId)
+                    .Where(ec => ec.EducationCostId == EducationCostId)
                     .FirstOrDefault();
             }
         }
@@ -51,7 +51,7 @@ namespace ClassLibrary.Service.BillAndPaymentInformationModule.Models
         public decimal CostAmount { get; set; }
 
         /// <summary>
-        /// What is still owed on this item, e.g. cost 500000 minus payment 200000 gives 200000. It
+        /// What is still owed on this item, e.g. cost 500000 minus payment 200000 gives 300000. It
         /// goes negative if payment exceeds cost.
         /// </summary>
         [DataType(DataType.Currency)]

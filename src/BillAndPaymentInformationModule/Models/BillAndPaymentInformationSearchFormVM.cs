@@ -55,8 +55,8 @@ namespace ClassLibrary.Service.BillAndPaymentInformationModule.Models
         public List<SelectListItem> EducationYears()
         {
             List<SelectListItem> selectListItems = new List<SelectListItem>();
-            List<EducationYear> educationTYears = db.EducationYears.ToList();
-            foreach (EducationYear educationYear in educationTYears)
+            List<EducationYear> educationYears = db.EducationYears.ToList();
+            foreach (EducationYear educationYear in educationYears)
             {
                 selectListItems.Add(new SelectListItem { Text = educationYear.EducationYearName, Value = educationYear.EducationYearId.ToString() });
             }

@@ -17,7 +17,7 @@ namespace ClassLibrary.Service.OverdueBillReportModule.Models
         /// One query per access and null for an unknown id. Callers reading ClassLevel through it
         /// add a further load.
         /// </summary>
-        public virtual ClassGroup ClassGroup => db.ClassGroups.Where(cl => cl.ClassGroupId == ClassGroupId).FirstOrDefault();
+        public virtual ClassGroup ClassGroup => db.ClassGroups.Where(cg => cg.ClassGroupId == ClassGroupId).FirstOrDefault();
 
         [DataType(DataType.Currency)]
         public decimal OverdueBill { get; set; }

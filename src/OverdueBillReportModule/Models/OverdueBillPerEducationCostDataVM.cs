@@ -17,7 +17,7 @@ namespace ClassLibrary.Service.OverdueBillReportModule.Models
         /// One query per access and null for an unknown id. The report reads it three times per
         /// row.
         /// </summary>
-        public virtual EducationCost EducationCost => db.EducationCosts.Where(cl => cl.EducationCostId == EducationCostId).FirstOrDefault();
+        public virtual EducationCost EducationCost => db.EducationCosts.Where(ec => ec.EducationCostId == EducationCostId).FirstOrDefault();
 
         [DataType(DataType.Currency)]
         public decimal OverdueBill { get; set; }

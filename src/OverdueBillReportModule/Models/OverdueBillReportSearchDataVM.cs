@@ -24,7 +24,7 @@ namespace ClassLibrary.Service.OverdueBillReportModule.Models
         public virtual ClassGroup ClassGroup { get { return db.ClassGroups.Where(cg => cg.ClassGroupId == this.ClassGroupId).FirstOrDefault(); } }
 
         public int EducationCostId { get; set; }
-        public virtual EducationCost EducationCost { get { return db.EducationCosts.Where(ey => ey.EducationCostId == this.EducationCostId).FirstOrDefault(); } }
+        public virtual EducationCost EducationCost { get { return db.EducationCosts.Where(ec => ec.EducationCostId == this.EducationCostId).FirstOrDefault(); } }
 
         [DataType(DataType.Currency)]
         public decimal CostAmount { get; set; }

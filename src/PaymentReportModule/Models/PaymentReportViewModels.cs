@@ -332,9 +332,9 @@ namespace ClassLibrary.Service.PaymentReportModule.Models
         {
             get
             {
-                // Payment as a share of the outstanding amount rather than of the total bill,
+                // Payment as a share of this level's own bill rather than of the total bill,
                 // worked from the two percentages. For example, TotalBill 900, Payment 300 and
-                // Bill 600 give 33.33 and 66.67, so the result is 50. With nothing outstanding,
+                // Bill 600 give 33.33 and 66.67, so the result is 50. With no bill for the level,
                 // the result is 0.
                 if (BillPercentage != 0)
                 {
@@ -347,8 +347,8 @@ namespace ClassLibrary.Service.PaymentReportModule.Models
         {
             get
             {
-                // Rounded to whole numbers, unlike the class group and cost type series, which
-                // keep 2 decimals. Any comma the current culture uses as a decimal separator
+                // Rounded to whole numbers, unlike the class group and education cost series,
+                // which keep 2 decimals. Any comma the current culture uses as a decimal separator
                 // becomes a dot, so the value is not split when the series is joined with commas.
                 return (Math.Round(PaymentPercentage, 0).ToString().Replace(",", "."));
             }
