@@ -164,8 +164,8 @@ namespace ClassLibrary.Service.BillAndPaymentInformationModule
                 {
                     foreach (var c in col)
                     {
-                        // Within a merged range only the top-left cell holds the value, so only
-                        // that cell gets a border.
+                        // Setting Value on a merged range writes every cell of it, so each cell
+                        // of the range gets its own border.
                         if (excelWorksheet.Cells[c + i].Value != null)
                         {
                             excelWorksheet.Cells[c + i].Style.Border.BorderAround(ExcelBorderStyle.Thin, Color.Black);
